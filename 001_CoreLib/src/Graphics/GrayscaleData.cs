@@ -1,0 +1,166 @@
+using CoreLib.Io;
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Runtime.InteropServices;
+
+namespace CoreLib.Graphics
+{
+    /// <summary>
+    /// Explicit layout pins the struct to one byte, matching DataSize.
+    /// </summary>
+    [StructLayout(LayoutKind.Explicit, Size = DataSize)]
+    public struct GrayscaleData : IColorData, IEquatable<RgbData>, IEquatable<ArgbData>, IEquatable<GrayscaleData>
+    {
+        #region Data
+        public const int DataSize = 1;
+        public const PixelFormat PixelType = PixelFormat.Format8bppIndexed;
+        public const ColorType ColorFormat = ColorType.Grayscale;
+        [FieldOffset(0)]
+        public byte Strength;
+
+        [DebuggerHidden]
+        public GrayscaleData(byte data)
+        {
+            Strength = data;
+        }
+
+        [DebuggerHidden]
+        public GrayscaleData(RgbData data)
+        {
+            // The weighted sum is inverted, so white RGB (255,255,255) gives 0 and black gives
+            // 255.
+            Strength = (byte)(255 - (data.R * .3 + data.G * .59 + data.B * .11));
+        }
+
+        [DebuggerHidden]
+        public GrayscaleData(ArgbData data)
+        {
+            // This is the same inverted weighting as the RGB constructor; the alpha channel is
+            // ignored.
+            Strength = (byte)(255 - (data.R * .3 + data.G * .59 + data.B * .11));
+        }
+
+        /// <summary>
+        /// This writes Strength straight into every channel without undoing the inversion applied
+        /// by the RGB and ARGB constructors.
+        /// </summary>
+        [DebuggerHidden]
+        public ArgbData ToArgb() { return new ArgbData(255, Strength, Strength, Strength); }
+        [DebuggerHidden]
+        public RgbData ToRgb() { return new RgbData(Strength, Strength, Strength); }
+        [DebuggerHidden]
+        public GrayscaleData ToGrayscale() { return new GrayscaleData(Strength); }
+        [DebuggerHidden]
+        public Color ToColor() { return Color.FromArgb(Strength, Strength, Strength); }
+        /// <summary>
+        /// Unlike the constructors, this does not invert, so white gives 255.
+        /// </summary>
+        [DebuggerHidden]
+        public static GrayscaleData ToData(Color color) { return new GrayscaleData((byte)(color.R * .3 + color.G * .59 + color.B * .11)); }
+
+        public static GrayscaleData Read(IStreamReader stream)
+        {
+            return new GrayscaleData(stream.ReadByte());
+        }
+        
+        public void Write(IStreamWriter stream)
+        {
+            stream.WriteByte(Strength);
+        }
+
+        public int DataLength
+        {
+            [DebuggerHidden]
+            get { return DataSize; }
+        }
+        public PixelFormat Format
+        {
+            [DebuggerHidden]
+            get { return PixelType; }
+        }
+        public ColorType ColorType
+        {
+            get { return ColorType.Grayscale; }
+        }
+        #endregion
+
+        #region Overrides and Operators
+        [DebuggerHidden]
+        public override bool Equals(object obj)
+        {
+            if (obj is GrayscaleData) return Strength == ((GrayscaleData)obj).Strength;
+            return false;
+        }
+
+        [DebuggerHidden]
+        public override int GetHashCode()
+        {
+            return Strength.GetHashCode();
+        }
+
+        [DebuggerHidden]
+        public static bool operator ==(GrayscaleData first, GrayscaleData second)
+        {
+            return first.Strength == second.Strength;
+        }
+
+        [DebuggerHidden]
+        public static bool operator !=(GrayscaleData first, GrayscaleData second)
+        {
+            return first.Strength != second.Strength;
+        }
+
+        [DebuggerHidden]
+        public static implicit operator GrayscaleData(int value)
+        {
+            // The cast truncates to the low byte, so 256 becomes 0 and -1 becomes 255.
+            return new GrayscaleData((byte)value);
+        }
+
+        [DebuggerHidden]
+        public static implicit operator GrayscaleData(byte value)
+        {
+            return new GrayscaleData(value);
+        }
+
+        [DebuggerHidden]
+        public static implicit operator int(GrayscaleData value)
+        {
+            return value.Strength;
+        }
+
+        [DebuggerHidden]
+        public static implicit operator byte(GrayscaleData value)
+        {
+            return value.Strength;
+        }
+
+        [DebuggerHidden]
+        public bool Equals(RgbData other)
+        {
+            // This defers to RgbData's own Equals overload for GrayscaleData.
+            return other.Equals(this);
+        }
+
+        [DebuggerHidden]
+        public bool Equals(ArgbData other)
+        {
+            // It matches only an opaque grey whose three channels all equal Strength.
+            return Strength == other.R && Strength == other.G && Strength == other.B && other.A == 255;
+        }
+
+        [DebuggerHidden]
+        public bool Equals(GrayscaleData other)
+        {
+            return other == this;
+        }
+
+        public override string ToString()
+        {
+            return "Strength: " + Strength;
+        }
+        #endregion
+    }
+}
