@@ -11,7 +11,7 @@ namespace CoreLib
         {
             // The path is always taken relative to the current directory at construction time, so
             // an absolute path argument is not honoured as such.
-            path = Environment.CurrentDirectory + @"\" + path;
+            path = Environment.CurrentDirectory + "/" + path;
             this.path = path;
             // Opens with append set to false, so an existing log file at this path is overwritten
             // on each construction.

@@ -47,7 +47,7 @@ namespace MapUtility
             string[] data;
             try
             {
-                data = System.IO.File.ReadAllLines(Global.RootPath + "\\colorscales.csv");
+                data = System.IO.File.ReadAllLines(Global.RootPath + "/colorscales.csv");
             }
             catch (FileNotFoundException)
             {

@@ -22,7 +22,7 @@ namespace MapUtility
 			{
 				if (Extraction.map == null)
 				{
-					Extraction.map = new Lightmap(LightmapOption.LightMap1, Settings.GamePath + "\\map");
+					Extraction.map = new Lightmap(LightmapOption.LightMap1, Settings.GamePath + "/map");
 					Extraction.map.LoadTileData();
 				}
 				return Extraction.map;
@@ -43,7 +43,7 @@ namespace MapUtility
 			// as "file;x;y".
 			int numImages = (Settings.HasFourLightmaps) ? 8 : 4;
 
-			using (var images = new System.IO.StreamWriter("exported maps\\images.txt"))
+			using (var images = new System.IO.StreamWriter("exported maps/images.txt"))
 			{
 				int x, y;
 				for (x = 0; x < numImages; x++)
@@ -70,7 +70,7 @@ namespace MapUtility
 			Log.WriteLine("Extracting images with following parameters: OffsetX={0} OffsetY={1} ImageSizeX={2} ImageSizeY={3} NumImagesX={4} NumImagesY={5}",
 			              offsetX, offsetY, imageSizeX, imageSizeY, numImagesX, numImagesY);
 
-			Log.WriteLine("Loading lightmap at {0}", Settings.GamePath + "\\map");
+			Log.WriteLine("Loading lightmap at {0}", Settings.GamePath + "/map");
 
 			// This sets a static scale for all tasks before they start, so it must stay ahead of
 			// StartWork.
@@ -139,8 +139,9 @@ namespace MapUtility
 			Log.WriteLine(s);
 
 			var grayscaleGenerated = map.GetTrueColoredGrayscaleLayer(bounds.X, bounds.Y, bounds.Width, bounds.Height);
-			var grayscaleData = (System.Drawing.Bitmap)((CoreLib.Graphics.ImageData<RgbData>)grayscaleGenerated).ConvertToGrayscale().InternalBitmap;
-			var path = String.Format("{2}\\map_{0}_{1}.colorscales.png", bounds.X.ToString(), bounds.Y.ToString(), "exported maps");
+			var grayscaleImage = ((CoreLib.Graphics.ImageData<RgbData>)grayscaleGenerated).ConvertToGrayscale();
+			var grayscaleData = (System.Drawing.Bitmap)grayscaleImage.InternalBitmap;
+			var path = String.Format("{2}/map_{0}_{1}.colorscales.png", bounds.X.ToString(), bounds.Y.ToString(), "exported maps");
 			// Retries the save until it succeeds, with no limit. A persistent failure such as a
 			// locked file or a missing directory spins forever and logs each attempt.
 			while (true)
@@ -154,7 +155,7 @@ namespace MapUtility
 				}
 				break;
 			}
-			grayscaleData.Dispose();
+			grayscaleImage.Dispose();
 		}
 
 		private static void ExtractBorders(Lightmap map, Rectangle bounds)
@@ -170,7 +171,7 @@ namespace MapUtility
 			{
 				while (true)
 				{
-					try { borders.InternalBitmap.Data.Save(String.Format("{2}\\map_{0}_{1}.borders.png", bounds.X, bounds.Y, "exported maps"), System.Drawing.Imaging.ImageFormat.Png); }
+					try { borders.InternalBitmap.Data.Save(String.Format("{2}/map_{0}_{1}.borders.png", bounds.X, bounds.Y, "exported maps"), System.Drawing.Imaging.ImageFormat.Png); }
 					catch (Exception ex)
 					{
 						Log.WriteException(ex);
@@ -207,7 +208,7 @@ namespace MapUtility
 
 				while (true)
 				{
-					try { tileImage.InternalBitmap.Data.Save(String.Format("{2}\\map_{0}_{1}.tiles.png", bounds.X, bounds.Y, "exported maps"), System.Drawing.Imaging.ImageFormat.Png); }
+					try { tileImage.InternalBitmap.Data.Save(String.Format("{2}/map_{0}_{1}.tiles.png", bounds.X, bounds.Y, "exported maps"), System.Drawing.Imaging.ImageFormat.Png); }
 					catch (Exception ex)
 					{
 						Log.WriteException(ex);
@@ -225,11 +226,12 @@ namespace MapUtility
 			Console.WriteLine(s);
 			Log.WriteLine(s);
 
-			var mapOwnershipColored = (System.Drawing.Bitmap)map.GetColoring(bounds.X, bounds.Y, bounds.Width, bounds.Height, Lightmap.ColorByProvinceId, false).InternalBitmap;
+			var mapOwnership = map.GetColoring(bounds.X, bounds.Y, bounds.Width, bounds.Height, Lightmap.ColorByProvinceId, false);
+			var mapOwnershipColored = (System.Drawing.Bitmap)mapOwnership.InternalBitmap;
 
 			while (true)
 			{
-				try { mapOwnershipColored.Save(String.Format("{2}\\map_{0}_{1}.ProvID.png", bounds.X, bounds.Y, "exported maps"), System.Drawing.Imaging.ImageFormat.Png); }
+				try { mapOwnershipColored.Save(String.Format("{2}/map_{0}_{1}.ProvID.png", bounds.X, bounds.Y, "exported maps"), System.Drawing.Imaging.ImageFormat.Png); }
 				catch (Exception ex)
 				{
 					Log.WriteException(ex);
@@ -237,7 +239,7 @@ namespace MapUtility
 				}
 				break;
 			}
-			mapOwnershipColored.Dispose();
+			mapOwnership.Dispose();
 		}
 
 		private class ExtractFileTask : CoreLib.Task

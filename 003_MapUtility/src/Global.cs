@@ -22,12 +22,12 @@ namespace MapUtility
             {
                 if (adjTable == null)
                 {
-                    if (!File.Exists(RootPath + "\\adjacent.tbl"))
+                    if (!File.Exists(RootPath + "/adjacent.tbl"))
                     {
                         Console.WriteLine("You must first make adjacent.tbl");
                         throw new Exception("Missing file!");
                     }
-                    adjTable = new AdjacentTable(RootPath + "\\adjacent.tbl");
+                    adjTable = new AdjacentTable(RootPath + "/adjacent.tbl");
                 }
                 return adjTable;
             }

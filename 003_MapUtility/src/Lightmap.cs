@@ -5,7 +5,6 @@ using System.IO;
 using CoreLib;
 using CoreLib.Graphics;
 using CoreLib.Io;
-using CoreLib.Graphics.Gif;
 
 namespace MapUtility
 {
@@ -41,22 +40,22 @@ namespace MapUtility
                 case LightmapOption.LightMap1:
                     Width = Settings.Lm1Width;
                     Height = Settings.Lm1Height;
-                    path = folder + "\\lightmap1.tbl";
+                    path = folder + "/lightmap1.tbl";
                     break;
                 case LightmapOption.LightMap2:
                     Width = Settings.Lm2Width;
                     Height = Settings.Lm2Height;
-                    path = folder + "\\lightmap2.tbl";
+                    path = folder + "/lightmap2.tbl";
                     break;
                 case LightmapOption.LightMap3:
                     Width = Settings.Lm3Width;
                     Height = Settings.Lm3Height;
-                    path = folder + "\\lightmap3.tbl";
+                    path = folder + "/lightmap3.tbl";
                     break;
                 default:
                     Width = Settings.Lm4Width;
                     Height = Settings.Lm4Height;
-                    path = folder + "\\lightmap4.tbl";
+                    path = folder + "/lightmap4.tbl";
                     break;
             }
 
@@ -604,9 +603,9 @@ namespace MapUtility
             // all-empty grid and no later call retries.
             if (tiles != null) return;
             tiles = new Point[Width, Height];
-            if (!CoreLib.Io.File.Exists(Global.RootPath + "\\index.tbl")) return;
-            if (!CoreLib.Io.File.Exists(Global.RootPath + "\\tiles.bmp")) return;
-            Bitmap image = (Bitmap)Image.FromFile(Global.RootPath + "\\tiles.bmp");
+            if (!CoreLib.Io.File.Exists(Global.RootPath + "/index.tbl")) return;
+            if (!CoreLib.Io.File.Exists(Global.RootPath + "/tiles.bmp")) return;
+            Bitmap image = (Bitmap)Image.FromFile(Global.RootPath + "/tiles.bmp");
             palette = image.Palette;
             tilesPic = ImageData<GrayscaleData>.ToData(image);
             image.Dispose();
@@ -616,7 +615,7 @@ namespace MapUtility
             palette.Entries[0] = Color.FromArgb(0, 255, 255, 255);
             tilesPic.InternalBitmap.Data.Palette = palette;
 
-            using (var indexStream = new BinaryStream(new FileStream(Global.RootPath + "\\index.tbl", FileMode.Open, FileAccess.Read)))
+            using (var indexStream = new BinaryStream(new FileStream(Global.RootPath + "/index.tbl", FileMode.Open, FileAccess.Read)))
             {
                 // index.tbl is stored column-major: x is the outer loop.
                 for (int x = 0; x < Width; x++)
@@ -650,9 +649,9 @@ namespace MapUtility
         {
             // Clears to index 0, which the palette makes transparent.
             canvas.FillRectangle(0, 0, canvas.Width, canvas.Height, new GrayscaleData(0));
-            canvas.InternalBitmap.Data.Palette = palette;
-
             if (ReferenceEquals(tilesPic, null)) return canvas;
+
+            canvas.InternalBitmap.Data.Palette = palette;
 
             for (int x = 0; x < width; x++)
                 for (int y = 0; y < height; y++)

@@ -22,7 +22,7 @@ namespace MapUtility
 		{
 			// RootPath must be set before Global's colour tables or AdjacentTable are first read,
 			// since they depend on it.
-			Global.RootPath = Settings.GamePath + "\\map";
+			Global.RootPath = Settings.GamePath + "/map";
 			Console.Title = "MapExtractor v" + AssemblyEx.GetVersion();
 
 			if (args.Length != 0)
@@ -33,7 +33,7 @@ namespace MapUtility
 
 				// Only checked when arguments are given. The no-argument default extract does not
 				// verify that the table exists.
-				string tblPath = Settings.GamePath + "\\map\\lightmap1.tbl";
+				string tblPath = Settings.GamePath + "/map/lightmap1.tbl";
 				if (!System.IO.File.Exists(tblPath))
 				{
 					Console.WriteLine("Lightmap1.tbl was not found. Check that GamePath in settings.txt is correct.");
@@ -85,7 +85,7 @@ Same as -extract(0,0,72,72,13,5), but also creates a default images.txt.
 						string s = arg;
 						// Drops "-extract", leaving "(a,b,c,d,e,f)".
 						s = s.Substring(8);
-						FastString.ChangeTrim(s, '(', ')');
+						s = FastString.ChangeTrim(s, '(', ')');
 						// Exactly six integers are needed. Missing or non-numeric values throw
 						// here.
 						var splitted = s.Split(',');

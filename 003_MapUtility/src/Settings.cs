@@ -64,10 +64,8 @@ namespace MapUtility
 
 					if (split.Length == 2)
 					{
-						// If ChangeTrim works like string.Trim and returns a new string, the keys
-						// and values added below may keep their surrounding spaces.
-						split[0].ChangeTrim();
-						split[1].ChangeTrim();
+						split[0] = split[0].ChangeTrim();
+						split[1] = split[1].ChangeTrim();
 
 						// Add throws on a duplicate key, so a key that appears twice in
 						// settings.txt stops the static constructor.
@@ -158,6 +156,9 @@ namespace MapUtility
 				Lm1Height = 360;
 				HasFourLightmaps = true;
 				LmOffsetsAreFourBytes = true;
+				IdsAreNewWay = true;
+				IndexTblValuesAreFourBytes = true;
+				AdjacentTableEntryCount = -1;
 
 				SetValue(Settings.Lightmap1WidthKey, Lm1Width.ToString());
 				SetValue(Settings.Lightmap1HeightKey, Lm1Height.ToString());

@@ -26,7 +26,7 @@ namespace CoreLib.Compiliation
 
         public int Type
         {
-            get { return (int)TokenType.MultilineComment; }
+            get { return (int)CommonTokenTypes.Comment; }
         }
 
         public bool IsImportant

@@ -63,7 +63,7 @@ namespace CoreLib.Compiliation
 				return "\"" + innerData + "\"";
 			}
 		}
-		public int Type { get { return TokenTypes.QuotedString; } }
+		public int Type { get { return CommonTokenTypes.QuotedString; } }
 		public bool IsImportant { get { return true; } }
 		#endregion
 

@@ -24,7 +24,7 @@ namespace CoreLib.Compiliation
 
         public int Type
         {
-            get { return (int)TokenType.Whitespace; }
+            get { return (int)CommonTokenTypes.Whitespace; }
         }
 
         /// <summary>

@@ -207,12 +207,23 @@ namespace CoreLib.Graphics
 
         protected override System.Drawing.Bitmap LoadPicture()
         {
-            // Pinning keeps the array from moving while the bitmap is built over its address.
+            // Pinning keeps the array from moving while the bitmap uses its address; Dispose
+            // frees it.
             Bitmaphandle = GCHandle.Alloc(data, GCHandleType.Pinned);
             BitmapPointer = Marshal.UnsafeAddrOfPinnedArrayElement(data, 0);
+            if (ColorType == CoreLib.Graphics.ColorType.Rgb)
+            {
+                // libgdiplus misreads a 24bpp bitmap over caller memory, so an RGB bitmap gets
+                // its own memory and a copy of the pixels as they are now.
+                Bitmap rgb = new Bitmap(Width, Height, PixelFormat);
+                var bits = rgb.LockBits(new Rectangle(0, 0, Width, Height), ImageLockMode.WriteOnly, PixelFormat);
+                for (int y = 0; y < Height; y++)
+                    CoreLib.Interop.Win32.Kernel.CopyMemory(bits.Scan0 + y * bits.Stride, BitmapPointer + y * Width * PixelWidth, Width * PixelWidth);
+                rgb.UnlockBits(bits);
+                return rgb;
+            }
             Bitmap b = new Bitmap(Width, Height, Width * PixelWidth, PixelFormat, BitmapPointer);
             if (ColorType == CoreLib.Graphics.ColorType.Grayscale) b.Palette = grayPalette;
-            Bitmaphandle.Free();
             return b;
         }
 
@@ -244,7 +255,7 @@ namespace CoreLib.Graphics
 
         /// <summary>
         /// Runs once per closed type T. The palette is inverted: entry i holds gray 255 - i, so 0
-        /// is white and 254 is near black. Entry 255 keeps the default palette value.
+        /// is white and 255 is black.
         /// </summary>
         [System.Diagnostics.DebuggerHidden]
         static ImageData()
@@ -252,7 +263,7 @@ namespace CoreLib.Graphics
             model = new T();
             Bitmap b = new Bitmap(1, 1, PixelFormat.Format8bppIndexed);
             grayPalette = b.Palette;
-            for (int i = 0; i < 255; i++)
+            for (int i = 0; i < 256; i++)
             {
                 int c = 255 - i;
                 grayPalette.Entries[i] = System.Drawing.Color.FromArgb(255, c, c, c);

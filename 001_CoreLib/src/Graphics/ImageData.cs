@@ -85,6 +85,10 @@ namespace CoreLib.Graphics
                 {
                     InternalBitmap.Data.Dispose();
                 }
+                if (Bitmaphandle.IsAllocated)
+                {
+                    Bitmaphandle.Free();
+                }
             }
             GC.SuppressFinalize(this);
         }

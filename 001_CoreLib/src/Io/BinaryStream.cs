@@ -10,7 +10,7 @@ namespace CoreLib.Io
 	/// A <see cref="IStreamReaderWriter"/> encoded in Little Endian.
 	/// Uses the more verbose Write* methods for potential type conversion.
 	/// </summary>
-	public sealed class BinaryStream : IStreamReaderWriter
+	public class BinaryStream : IStreamReaderWriter
 	{
 		private byte[] buffer = new byte[16];
 		private Stream stream;

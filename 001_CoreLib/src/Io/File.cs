@@ -269,7 +269,7 @@ namespace CoreLib.Io
             List<string> lines;
             TryReadAllLines(path, encoding, out lines);
 
-            lines.ForEach(s => s.ChangeTrim());
+            lines = lines.ConvertAll(s => s.ChangeTrim());
 
             // Stepping i back after RemoveAt keeps the next element from being skipped. For ["",
             // "", "a"], both empty lines are removed.

@@ -33,5 +33,10 @@ namespace CoreLib.Io
             if (otherInformation != null)
                 Data["Other information"] = otherInformation;
         }
+
+        public InvalidFileFormatException(string format, string path, string expected, string actual)
+            : this(format, path, expected, actual, null)
+        {
+        }
     }
 }

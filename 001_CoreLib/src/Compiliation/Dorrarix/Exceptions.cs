@@ -135,4 +135,20 @@ namespace CoreLib.Compiliation.Dorrarix
 
 		#endregion //Properties
 	}
+
+	/// <summary>
+	/// Raised when a pointer names a define that the source does not hold.
+	/// </summary>
+	public class PointerDestinationNotFoundException : ParserException
+	{
+		public PointerDestinationNotFoundException(string name, string sourceText)
+			: base("A pointer to an undefined name was found.")
+		{
+			this.Name = name;
+			this.Data["Pointer name"] = name;
+			this.Data["Source text"] = sourceText;
+		}
+
+		public string Name { get; private set; }
+	}
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Text;
-using CoreLib.Compiliation.Dorrarix.Text;
 
 namespace CoreLib.Compiliation.Dorrarix
 {
@@ -45,7 +44,7 @@ namespace CoreLib.Compiliation.Dorrarix
             // Consumes three tokens, key, separator and value, and throws unless the middle one is
             // a separator.
             var next = reader.AdvanceNext(3);
-            if (!(next[1].Type == TokenType.Seperator))
+            if (!(next[1].Type == CommonTokenTypes.EqualsSign))
                 throw new UnexpectedSymbolException();
             var key = next[0];
             var value = next[2];
@@ -65,9 +64,9 @@ namespace CoreLib.Compiliation.Dorrarix
             var value = next[2];
             if (key == null || sep == null || value == null)
                 return false;
-            return key.Type == TokenType.Nonlit
-                   && sep.Type == TokenType.Seperator
-                   && (value.Type == TokenType.String || value.Type == TokenType.Nonlit);
+            return key.Type == CommonTokenTypes.String
+                   && sep.Type == CommonTokenTypes.EqualsSign
+                   && (value.Type == CommonTokenTypes.QuotedString || value.Type == CommonTokenTypes.String);
         }
 
         public override void GetDebugString(ref StringBuilder source, int depth)

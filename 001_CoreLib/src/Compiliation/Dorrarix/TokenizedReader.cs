@@ -42,7 +42,7 @@ namespace CoreLib.Compiliation.Dorrarix
                     continue;
                 }
 
-                if (current.Type == TokenType.Boundary)
+                if (current.Type == 10001)
                 {
                     bool foundOneAfter = false;
 
@@ -50,7 +50,7 @@ namespace CoreLib.Compiliation.Dorrarix
                     {
                         var currToken = source[j];
 
-                        if (currToken.Type == TokenType.String || currToken.Type == TokenType.Quote)
+                        if (currToken.Type == CommonTokenTypes.String || currToken.Type == CommonTokenTypes.QuotedString)
                         {
                             if (!foundOneAfter)
                             {
@@ -151,13 +151,12 @@ namespace CoreLib.Compiliation.Dorrarix
         // vratit null, jestli tam neni dostatek tokenu
         public IToken[] GetNext(int num, Predicate<IToken> condition)
         {
-            // The current token is tested first. The loop stops before the last token, so the
-            // final token is never collected.
+            // The current token is tested first.
             var ret = new IToken[num];
             int index = 0;
             int tempPos = CurrentPosition;
 
-            while (tempPos + 1 < source.Count)
+            while (tempPos < source.Count)
             {
                 if (condition(source[tempPos]))
                 {
@@ -218,7 +217,7 @@ namespace CoreLib.Compiliation.Dorrarix
             int index = 0;
             int tempPos = CurrentPosition;
 
-            while (tempPos + 1 < source.Count)
+            while (tempPos < source.Count)
             {
                 if (condition(source[tempPos]))
                 {

@@ -41,7 +41,7 @@ namespace CoreLib.Compiliation.Dorrarix
 			Twig twig = new Twig(nameToken.ShortRepresentation);
 			while (reader.MoveNext())
 			{
-				if (reader.CurrentToken.Type == TokenTypes.OpenCurlyBrace) break;
+				if (reader.CurrentToken.Type == CommonTokenTypes.CloseBracket) break;
 				twig.Values.Add(reader.CurrentToken.ShortRepresentation);
 			}
 			//Move past the opening curly
@@ -55,8 +55,8 @@ namespace CoreLib.Compiliation.Dorrarix
 			if (next == null)
 			{
 				next = reader.GetNext(4);
-				if (next != null && next[0].Type == TokenTypes.StringLiteral && next[1].Type == TokenTypes.Equals
-					&& next[2].Type == TokenTypes.Spacer && next[3].Type == TokenTypes.OpenCurlyBrace)
+				if (next != null && next[0].Type == CommonTokenTypes.String && next[1].Type == CommonTokenTypes.EqualsSign
+					&& next[2].Type == CommonTokenTypes.OpenBracket && next[3].Type == CommonTokenTypes.CloseBracket)
 				{
 					return true;
 				}
@@ -68,13 +68,13 @@ namespace CoreLib.Compiliation.Dorrarix
 			IToken token = next[3];
 			IToken extra = next[4];
 			if (key == null || equals == null || spacer == null || token == null || extra == null) return false;
-			if (key.Type != TokenTypes.StringLiteral || equals.Type != TokenTypes.Equals || spacer.Type != TokenTypes.Spacer) return false;
+			if (key.Type != CommonTokenTypes.String || equals.Type != CommonTokenTypes.EqualsSign || spacer.Type != CommonTokenTypes.OpenBracket) return false;
 
-			if (token.Type == TokenTypes.OpenCurlyBrace) return true;
+			if (token.Type == CommonTokenTypes.CloseBracket) return true;
 
-			if (token.Type == TokenTypes.StringLiteral || token.Type == TokenTypes.QuotedString)
+			if (token.Type == CommonTokenTypes.String || token.Type == CommonTokenTypes.QuotedString)
 			{
-				if (extra.Type == TokenTypes.StringLiteral || extra.Type == TokenTypes.QuotedString || extra.Type == TokenTypes.OpenCurlyBrace)
+				if (extra.Type == CommonTokenTypes.String || extra.Type == CommonTokenTypes.QuotedString || extra.Type == CommonTokenTypes.CloseBracket)
 				{
 					return true;
 				}

@@ -1,0 +1,9 @@
+using System;
+
+namespace CoreLib.Io
+{
+	[CLSCompliant(false)]
+	public interface IStreamReaderWriter : IStreamReader, IStreamWriter
+	{
+	}
+}
