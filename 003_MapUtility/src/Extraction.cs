@@ -67,6 +67,7 @@ namespace MapUtility
 			// Called for its side effect: it forces adjacent.tbl to load, or fails before any work
 			// is queued.
 			Global.AdjacentTable.ToString();
+			System.IO.Directory.CreateDirectory("exported maps");
 			Log.WriteLine("Extracting images with following parameters: OffsetX={0} OffsetY={1} ImageSizeX={2} ImageSizeY={3} NumImagesX={4} NumImagesY={5}",
 			              offsetX, offsetY, imageSizeX, imageSizeY, numImagesX, numImagesY);
 
@@ -143,7 +144,7 @@ namespace MapUtility
 			var grayscaleData = (System.Drawing.Bitmap)grayscaleImage.InternalBitmap;
 			var path = String.Format("{2}/map_{0}_{1}.colorscales.png", bounds.X.ToString(), bounds.Y.ToString(), "exported maps");
 			// Retries the save until it succeeds, with no limit. A persistent failure such as a
-			// locked file or a missing directory spins forever and logs each attempt.
+			// locked file spins forever and logs each attempt.
 			while (true)
 			{
 				try
