@@ -181,7 +181,7 @@ namespace MapUtility {
         private void Button_Click(object sender, RoutedEventArgs e) {
             // We must check if the lightmap the user selected is not already loaded
             if (light == null || light.options != SelectedOption) {
-                string root = Settings.GamePath + "\\map";
+                string root = Settings.GamePath + "/map";
                 Log.Write($"Loading {SelectedOption} at {root}");
                 light = new Lightmap(SelectedOption, root);
                 Log.WriteLine(" ...And successful!");
@@ -220,9 +220,9 @@ namespace MapUtility {
         private void Window_Loaded(object sender, RoutedEventArgs e) {
             // The process is killed outright when the first table is missing, with the log saved
             // first because nothing after Kill runs.
-            if (!File.Exists(Settings.GamePath + "\\map\\lightmap1.tbl")) {
+            if (!File.Exists(Settings.GamePath + "/map/lightmap1.tbl")) {
                 MessageBox.Show("Lightmap1.tbl was not found. Check that GamePath in settings.txt is correct.\r\nThe program will now exit.");
-                Log.WriteLine("Since lightmap1.tbl not found, now exiting. Searched path: " + Settings.GamePath + "\\map\\lightmap1.tbl");
+                Log.WriteLine("Since lightmap1.tbl not found, now exiting. Searched path: " + Settings.GamePath + "/map/lightmap1.tbl");
                 Log.Save();
                 Process.GetCurrentProcess().Kill();
             }
@@ -318,7 +318,7 @@ namespace MapUtility {
         private void UpdateTiles(System.Drawing.Graphics g, Rectangle bounds) {
             if (light == null) return;
             // The tiles overlay is drawn only at the most detailed table.
-            if (SelectedOption != LightmapOption.LightMap4) return;
+            if (SelectedOption != LightmapOption.LightMap1) return;
 
             if (chkShowTiles.IsChecked.Value) {
                 light.DrawTilesImage(g, bounds);
