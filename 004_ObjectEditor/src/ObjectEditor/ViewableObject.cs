@@ -2,7 +2,6 @@ using System.Linq;
 using System.Windows;
 using System.IO;
 using System.Drawing;
-using CoreLib.Io;
 using CoreLib.Compiliation.Dorrarix;
 using Point = System.Drawing.Point;
 
@@ -79,7 +78,7 @@ namespace ObjectEditor
         private void DoImage(int index, Branch imgBranch)
         {
             // Image paths are relative to the game folder.
-            var imgPath = MapUtility.Settings.GamePath + "\\" + imgBranch.GetLeafValue("path");
+            var imgPath = MapUtility.Settings.GamePath + "/" + imgBranch.GetLeafValue("path");
 
             if (!CoreLib.Io.File.Exists(imgPath))
             {

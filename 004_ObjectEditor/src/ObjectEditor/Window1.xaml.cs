@@ -9,7 +9,6 @@ using System.ComponentModel;
 using CoreLib.Graphics;
 using CoreLib;
 using MapUtility;
-using MapUtility.Colorscales;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Point = System.Drawing.Point;
@@ -55,10 +54,10 @@ namespace ObjectEditor
 
 		private void Window_Loaded(object sender, RoutedEventArgs e)
 		{
-			if (!System.IO.File.Exists(Settings.GamePath + "\\map\\lightmap1.tbl"))
+			if (!System.IO.File.Exists(Settings.GamePath + "/map/lightmap1.tbl"))
 			{
 				MessageBox.Show("Lightmap1.tbl was not found. Check that GamePath in settings.txt is correct.\r\nThe program will now exit.");
-				Log.WriteLine("Since lightmap1.tbl not found, now exiting. Searched path: " + Settings.GamePath + "\\map\\lightmap1.tbl");
+				Log.WriteLine("Since lightmap1.tbl not found, now exiting. Searched path: " + Settings.GamePath + "/map/lightmap1.tbl");
 				Log.Save();
 				// Killing the process stops the rest of the load from running against a missing
 				// map folder.
@@ -106,7 +105,7 @@ namespace ObjectEditor
 
 			this.DataContext = this;
 			this.Title = "ObjectEditor v" + AssemblyEx.GetVersion();
-			var path = Settings.GamePath + "\\map";
+			var path = Settings.GamePath + "/map";
 			Zoom = 1;
 			large = new Lightmap(LightmapOption.LightMap1, path);
 			large.LoadTileData();
@@ -209,13 +208,13 @@ namespace ObjectEditor
 			}
 		}
 
-		ProvinceTable provinces = new ProvinceTable(Settings.GamePath + "\\db\\province.csv");
+		ProvinceTable provinces = new ProvinceTable(Settings.GamePath + "/db/province.csv");
 		static Font font = new Font("Times New Roman", 11);
 		static SolidBrush colorBrush = new SolidBrush(System.Drawing.Color.Black);
 		static SolidBrush transparentBrush = new SolidBrush(System.Drawing.Color.Transparent);
 		static Pen linePen = new Pen(System.Drawing.Color.Black);
 
-		BoundBox boundBox = new BoundBox(Settings.GamePath + "\\map\\boundbox.tbl");
+		BoundBox boundBox = new BoundBox(Settings.GamePath + "/map/boundbox.tbl");
 		Lightmap small, large;
 
 		Panel canvas;
@@ -225,7 +224,7 @@ namespace ObjectEditor
 		{
 			if (CurrentProvince == null)
 				return;
-			UpdateLocationData(large, secondaryCanvas, e.Location);
+			UpdateLocationData(large, secondaryCanvas, new Point(e.Location.X + secondaryBounds.X, e.Location.Y + secondaryBounds.Y));
 
 			// if we're dragging an item
 			if (currentObject != null)
@@ -597,7 +596,7 @@ namespace ObjectEditor
 			if (option == large.options)
 				small = large;
 			else
-				small = new Lightmap(option, Settings.GamePath + "\\map");
+				small = new Lightmap(option, Settings.GamePath + "/map");
 
 			var previousScrollValue = canvas.AutoScrollMinSize;
 			canvas.AutoScrollMinSize = new Size(small.Width * 32, small.Height * 32);
