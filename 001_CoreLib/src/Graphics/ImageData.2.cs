@@ -214,12 +214,14 @@ namespace CoreLib.Graphics
             if (ColorType == CoreLib.Graphics.ColorType.Rgb)
             {
                 // libgdiplus misreads a 24bpp bitmap over caller memory, so an RGB bitmap gets
-                // its own memory and a copy of the pixels as they are now.
+                // its own memory and a copy of the pixels as they are now, and the array needs
+                // no pin after it.
                 Bitmap rgb = new Bitmap(Width, Height, PixelFormat);
                 var bits = rgb.LockBits(new Rectangle(0, 0, Width, Height), ImageLockMode.WriteOnly, PixelFormat);
                 for (int y = 0; y < Height; y++)
                     CoreLib.Interop.Win32.Kernel.CopyMemory(bits.Scan0 + y * bits.Stride, BitmapPointer + y * Width * PixelWidth, Width * PixelWidth);
                 rgb.UnlockBits(bits);
+                Bitmaphandle.Free();
                 return rgb;
             }
             Bitmap b = new Bitmap(Width, Height, Width * PixelWidth, PixelFormat, BitmapPointer);

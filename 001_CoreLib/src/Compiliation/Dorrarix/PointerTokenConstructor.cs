@@ -1,6 +1,3 @@
-using System.Linq;
-using System.Text;
-
 namespace CoreLib.Compiliation.Dorrarix
 {
     /// <summary>
@@ -8,22 +5,17 @@ namespace CoreLib.Compiliation.Dorrarix
     /// </summary>
     public sealed class PointerTokenConstructor : TokenConstructor
     {
-        private StringBuilder builder = new StringBuilder();
+        private StringTokenConstructor names = new StringTokenConstructor();
 
         public override bool ReadToken(string source, ref int nextPos, out IToken token)
         {
-            if (source[nextPos] == '$')
+            // The name after '$' is read as a bare word is.
+            int namePos = nextPos + 1;
+            IToken name;
+            if (source[nextPos] == '$' && namePos < source.Length && names.ReadToken(source, ref namePos, out name))
             {
-                nextPos++;
-
-                builder.Clear();
-                while (nextPos < source.Length && (char.IsLetterOrDigit(source[nextPos]) || StringTokenConstructor.SpecialChars.Contains(source[nextPos])))
-                {
-                    builder.Append(source[nextPos]);
-                    nextPos++;
-                }
-
-                token = new PointerToken(builder.ToString());
+                nextPos = namePos;
+                token = new PointerToken(name.ShortRepresentation);
                 return true;
             }
 
