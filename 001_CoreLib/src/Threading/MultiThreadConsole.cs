@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Threading;
 using System.ComponentModel;
+using ThreadConsole = CoreLib.Threading.ThreadOutput;
 
 namespace CoreLib.Threading
 {

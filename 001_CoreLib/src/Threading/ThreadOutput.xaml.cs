@@ -8,11 +8,26 @@ namespace CoreLib.Threading
 	/// </summary>
 	public partial class ThreadOutput : UserControl
 	{
-		/// <summary>
-		/// An empty control; the constructor does not call InitializeComponent.
-		/// </summary>
 		public ThreadOutput()
 		{
+			InitializeComponent();
+		}
+
+		public System.Threading.Thread TrackingThread { get; set; }
+
+		/// <summary>
+		/// The orientation of the control's own stack panel.
+		/// </summary>
+		public Orientation Orientation
+		{
+			get
+			{
+				return stack.Orientation;
+			}
+			set
+			{
+				stack.Orientation = value;
+			}
 		}
 	}
 }
