@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using CoreLib.Compiliation;
 using CoreLib.Compiliation.Dorrarix;
 using Xunit;
 
@@ -43,6 +44,27 @@ namespace MapTools.Tests
 			Assert.Equal(new[] { "a", "b", "c d" }, reader.GetTwigValues("list"));
 			Assert.Equal("value", reader.GetBranch("branch").GetLeafValue("key"));
 			Assert.Equal("end", reader.GetLeafValue("last"));
+		}
+
+		[Theory]
+		[InlineData("a = b /* open")]
+		[InlineData("a = b /")]
+		public void UnclosedCommentIsATokenizerError(string source)
+		{
+			Assert.Throws<CoreLib.Compiliation.Dorrarix.TokenMatchNotFoundException>(() => new DorrarixReader(source));
+		}
+
+		[Fact]
+		public void ReaderToleratesRemovedTokensAndTheEnd()
+		{
+			var builders = new TokenConstructor[] { new WhitespaceTokenConstructor(), new SimpleTokenConstructor('@', new SimpleToken('@', 10001)), new StringTokenConstructor() };
+			var defined = new TokenizedData(builders, false, "@ x y");
+			defined[1] = null;
+			new TokenizedReader(defined);
+
+			var reader = new TokenizedReader(new TokenizedData(builders, false, "a"));
+			Assert.Equal("a", reader.AdvanceNext(1)[0].ShortRepresentation);
+			Assert.Null(reader.ThisOrNextUseful());
 		}
 
 		[Fact]

@@ -8,16 +8,24 @@ namespace CoreLib.Compiliation
 
         public override bool ReadToken(string source, ref int nextPos, out IToken token)
         {
-            // When the first character is '/', at least one more character must follow nextPos.
-            if (source[nextPos] == '/' && source[nextPos + 1] == '*')
+            // A '/' as the last character, or a comment that is never closed, is declined, so the
+            // tokenizer reports the position.
+            if (nextPos + 1 < source.Length && source[nextPos] == '/' && source[nextPos + 1] == '*')
             {
+                int start = nextPos;
                 nextPos += 2;
 
                 builder.Clear();
-                while (source[nextPos] != '*' || source[nextPos + 1] != '/')
+                while (nextPos + 1 < source.Length && (source[nextPos] != '*' || source[nextPos + 1] != '/'))
                 {
                     builder.Append(source[nextPos]);
                     ++nextPos;
+                }
+                if (nextPos + 1 >= source.Length)
+                {
+                    nextPos = start;
+                    token = null;
+                    return false;
                 }
 
                 nextPos += 2;

@@ -90,14 +90,21 @@ namespace CoreLib.Compiliation
         {
             if (source[nextPos] == '\'')
             {
+                int start = nextPos;
                 nextPos++;
                 ExtensionMethods.Clear(builder);
-                // There is no end-of-source check: an opening quote with no closing quote throws
-                // IndexOutOfRangeException. There is no escape for a quote inside the text.
-                while (source[nextPos] != '\'')
+                // An opening quote with no closing quote is declined. There is no escape for a
+                // quote inside the text.
+                while (nextPos < source.Length && source[nextPos] != '\'')
                 {
                     builder.Append(source[nextPos]);
                     nextPos++;
+                }
+                if (nextPos >= source.Length)
+                {
+                    nextPos = start;
+                    token = null;
+                    return false;
                 }
                 // Steps past the closing quote so the next read starts after it. For "'ab'x" at 0,
                 // nextPos ends at 4 and the token holds "ab".

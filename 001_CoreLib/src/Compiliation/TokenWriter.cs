@@ -26,9 +26,10 @@ namespace CoreLib.Compiliation
 		{
 			if (source[nextPos] == '"')
 			{
+				int start = nextPos;
 				nextPos++;
 				builder.Clear();
-				while (source[nextPos] != '"')
+				while (nextPos < source.Length && source[nextPos] != '"')
 				{
 					char c = source[nextPos++];
 					if (c == '\\' && useEscapes)
@@ -39,6 +40,13 @@ namespace CoreLib.Compiliation
 					{
 						builder.Append(c);
 					}
+				}
+				// A quote that is never closed is declined, so the tokenizer reports the position.
+				if (nextPos >= source.Length)
+				{
+					nextPos = start;
+					token = null;
+					return false;
 				}
 				nextPos++;
 				token = new QuotedStringToken(builder.ToString());

@@ -26,14 +26,13 @@ namespace CoreLib.Compiliation
 
         /// <summary>
         /// Each constructor is tried in the order given, and the first match wins. ReadToken moves
-        /// i forward past the token. The loop's i++ then moves one more, so a constructor must
-        /// leave i on the token's last character.
+        /// i forward past the token, to the first character after it.
         /// </summary>
         public TokenizedData(IEnumerable<TokenConstructor> tokensList, IEnumerable<string> source, bool keepUnimportant)
         {
             foreach (var sourceLine in source)
             {
-                for(int i=0; i<sourceLine.Length; i++)
+                for(int i=0; i<sourceLine.Length; )
 				{
                     bool matched = false;
                     foreach (var tokenConstructor in tokensList)

@@ -275,10 +275,10 @@ namespace CoreLib.Compiliation
         /// <summary>
         /// Gets the current token, or the next important token if the current one is non-important
         /// </summary>
-        /// <returns>A useful (or the current) token</returns>
+        /// <returns>A useful (or the current) token, or null past the end</returns>
         public IToken ThisOrNextUseful()
         {
-            if (CurrentToken.IsImportant)
+            if (CurrentToken == null || CurrentToken.IsImportant)
             {
                 return CurrentToken;
             }

@@ -201,7 +201,7 @@ namespace CoreLib.Compiliation.Dorrarix {
     /// <returns>The specified twig. If no twig was found, returns null.</returns>
     public List<string> TryGetTwigValues(string key) {
       foreach (var twig in Twigs) {
-        if (string.Equals(twig.Key, key, StringComparison.CurrentCultureIgnoreCase)) {
+        if (string.Equals(twig.Key, key, StringComparison.OrdinalIgnoreCase)) {
           return twig.Values;
         }
       }

@@ -13,18 +13,24 @@ namespace CoreLib.Compiliation.Dorrarix
 
         public override bool ReadToken(string source, ref int nextPos, out IToken token)
         {
-            // Reading one character ahead needs at least two characters. A '/' as the last
-            // character throws here when this constructor runs before the others.
-            if (source[nextPos] == '/' && source[nextPos + 1] == '*')
+            // A '/' as the last character, or a comment that is never closed, is declined.
+            if (nextPos + 1 < source.Length && source[nextPos] == '/' && source[nextPos + 1] == '*')
             {
+                int start = nextPos;
                 nextPos += 2;
 
                 builder.Clear();
-                do
+                while (nextPos + 1 < source.Length && (source[nextPos] != '*' || source[nextPos + 1] != '/'))
                 {
                     builder.Append(source[nextPos]);
                     nextPos++;
-                } while (source[nextPos] != '*' || source[nextPos + 1] != '/');
+                }
+                if (nextPos + 1 >= source.Length)
+                {
+                    nextPos = start;
+                    token = null;
+                    return false;
+                }
 
                 nextPos += 2;
 

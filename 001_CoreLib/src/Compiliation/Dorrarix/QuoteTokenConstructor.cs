@@ -17,16 +17,22 @@ namespace CoreLib.Compiliation.Dorrarix
         {
             if (source[nextPos] == '"')
             {
+                int start = nextPos;
                 nextPos++;
 
                 builder.Clear();
-                // A do-while always takes at least one character, so the character right after the
-                // opening quote is kept even if it is itself a quote.
-                do
+                // An empty quote gives an empty token; a quote that is never closed is declined.
+                while (nextPos < source.Length && source[nextPos] != '"')
                 {
                     builder.Append(source[nextPos]);
                     nextPos++;
-                } while (source[nextPos] != '"');
+                }
+                if (nextPos >= source.Length)
+                {
+                    nextPos = start;
+                    token = null;
+                    return false;
+                }
 
                 // Steps past the closing quote so the next constructor starts after it.
                 nextPos++;

@@ -18,11 +18,11 @@ namespace CoreLib.Compiliation.Dorrarix
                 nextPos++;
 
                 builder.Clear();
-                do
+                while (nextPos < source.Length && source[nextPos] != '\n')
                 {
                     builder.Append(source[nextPos]);
                     nextPos++;
-                } while (source[nextPos] != '\n');
+                }
 
                 token = new SinglelineCommentToken(builder.ToString());
                 return true;

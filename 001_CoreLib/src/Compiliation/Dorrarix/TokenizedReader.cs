@@ -50,6 +50,11 @@ namespace CoreLib.Compiliation.Dorrarix
                     {
                         var currToken = source[j];
 
+                        if (currToken == null)
+                        {
+                            continue;
+                        }
+
                         if (currToken.Type == CommonTokenTypes.String || currToken.Type == CommonTokenTypes.QuotedString)
                         {
                             if (!foundOneAfter)
@@ -284,11 +289,11 @@ namespace CoreLib.Compiliation.Dorrarix
 
         /// <summary>
         /// When no important token follows, MoveNext leaves the position on the last token, and
-        /// that token is returned even if it is unimportant.
+        /// that token is returned even if it is unimportant. Past the end it returns null.
         /// </summary>
         public IToken ThisOrNextUseful()
         {
-            if(CurrentToken.IsImportant)
+            if(CurrentToken == null || CurrentToken.IsImportant)
             {
                 return CurrentToken;
             }

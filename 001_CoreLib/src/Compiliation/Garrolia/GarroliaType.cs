@@ -88,7 +88,7 @@ namespace CoreLib.Compiliation.Garrolia
 
                 // Result types are compared exactly, so a derived type returned by the delegate is
                 // rejected.
-                if (result.GetType() == this.ReturnType.InstanceType)
+                if (result != null && result.GetType() == this.ReturnType.InstanceType)
                     return result;
                 else
                     throw new GarroliaException();
