@@ -78,7 +78,7 @@ namespace CoreLib.Compiliation.XHTML
         }
         /// <summary>
         /// index is 1-based: index 1 gives the first child with this key. Index 0 or below leaves
-        /// the position at -1 and indexing throws, and too few matches make FindIndex return -1 and
+        /// the position at -1 and indexing throws, and too few matches stop the search at -1 and
         /// throw the same way.
         /// </summary>
         public Element this[string key, int index]
@@ -87,7 +87,11 @@ namespace CoreLib.Compiliation.XHTML
             {
                 int currentElementCount = -1;
                 for (int i = 0; i < index; i++)
+                {
                     currentElementCount = Children.FindIndex (currentElementCount + 1, element => element.Key == key);
+                    if (currentElementCount == -1)
+                        break;
+                }
                 return Children[currentElementCount];
             }
         }
@@ -183,7 +187,7 @@ namespace CoreLib.Compiliation.XHTML
             {
                 var token = reader.CurrentToken;
                 // content
-                if (token.Type == TokenType.Nonlit)
+                if (token.Type == TokenType.Literal)
                 {
                     reader.MoveNext(); // move to end token
                     element.Children.Add (new Element("-", token.ShortRepresentation));
@@ -193,7 +197,7 @@ namespace CoreLib.Compiliation.XHTML
                 {
                     var endTag = (TagToken) token;
 
-                    if (endTag.IsClosingTag && endTag.Key == tag.Key) // end token
+                    if (endTag.IsClosingTag && !endTag.IsOpeningTag && endTag.Key == tag.Key) // end token
                     {
 
                         // value-ready
@@ -291,8 +295,8 @@ namespace CoreLib.Compiliation.XHTML
                 {
                     var ctag = (TagToken) source[i];
 
-                    // Self-closing children take one token.
-                    if (ctag.IsClosingTag && ctag.IsOpeningTag)
+                    // Self-closing children and stray closing tags take one token.
+                    if (ctag.IsClosingTag)
                     {
                         element.Children.Add(Read(source.GetRange(i, 1)));
                         i++;

@@ -33,43 +33,46 @@ namespace CoreLib.Compiliation.XHTML
 				// The builder is a field shared across calls, so it is cleared before each use.
 				builder.Clear();
 
-				if (source.Substring(nextPos, 7) == "[CDATA[")
+				if (string.CompareOrdinal(source, nextPos, "[CDATA[", 0, 7) == 0)
 				{
 					nextPos += 7;
 					int endCDataPos = source.IndexOf("]]>", nextPos);
+					if (endCDataPos == -1)
+						throw new TokenizerException("A CDATA section is not closed.");
 					// CDATA content is returned as a StringToken without the brackets, and reading
 					// resumes just after "]]>".
 					token = new StringToken(source.Substring(nextPos, endCDataPos - nextPos));
 					nextPos = endCDataPos + 3;
 					return true;
 				}
-				else if (source.Substring(nextPos, 2) == "--") //Comments
+				else if (string.CompareOrdinal(source, nextPos, "--", 0, 2) == 0) //Comments
 				{
 					nextPos += 2;
 					int endCommentPos = source.IndexOf("-->", nextPos);
+					if (endCommentPos == -1)
+						throw new TokenizerException("A comment is not closed.");
 					// The comment token keeps the leading "--" and trailing "--", so its
 					// StringRepresentation rebuilds the full "<!--...-->".
 					token = new EmptyToken(source.Substring(nextPos - 2, endCommentPos - nextPos + 4));
 					nextPos = endCommentPos + 3;
 					return true;
 				}
-				else if (source.Substring(nextPos, 7) == "DOCTYPE")
+				else if (string.CompareOrdinal(source, nextPos, "DOCTYPE", 0, 7) == 0)
 				{
 					int endTagPos = source.IndexOf('>', nextPos);
 					// Keeps "DOCTYPE" and everything up to, but not including, the closing '>'.
-					token = new EmptyToken(source.Substring(nextPos - 2, endTagPos - nextPos + 2));
+					token = new EmptyToken(source.Substring(nextPos, endTagPos - nextPos));
 					nextPos = endTagPos + 1;
 					return true;
 				}
 				else
 				{
-					// Any other "<!" form is read up to the next '>', which is skipped; at least
-					// one character is always taken.
-					do
+					// Any other "<!" form is read up to the next '>', which is skipped.
+					while (nextPos < source.Length && source[nextPos] != '>')
 					{
 						builder.Append(source[nextPos]);
 						++nextPos;
-					} while (source[nextPos] != '>');
+					}
 					++nextPos;
 					token = new EmptyToken(builder.ToString());
 					return true;

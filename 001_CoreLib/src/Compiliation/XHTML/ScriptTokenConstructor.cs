@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace CoreLib.Compiliation.XHTML
@@ -26,11 +27,16 @@ namespace CoreLib.Compiliation.XHTML
                         token = null;
                         return false;
                     }
+                    // A self-closing script, such as one that loads a source, has no content.
+                    if (openingTag.IsClosingTag)
+                    {
+                        token = new ScriptToken("", openingTag.Attributes);
+                        return true;
+                    }
                     List<string> scriptTokens = new List<string>();
-                    // Substring throws if fewer than 9 characters remain, so a script without a
-                    // closing tag ends in an exception. The closing tag is matched
-                    // case-sensitively.
-                    while (source.Substring(nextPos, 9) != "</script>")
+                    // A script without a closing tag runs to the end of the source. The closing
+                    // tag is matched ignoring case.
+                    while (nextPos < source.Length && string.Compare(source, nextPos, "</script>", 0, 9, StringComparison.OrdinalIgnoreCase) != 0)
                     {
 
                         if (xhtmlTokenCtor.ReadToken(source, ref nextPos, out token))
@@ -55,7 +61,7 @@ namespace CoreLib.Compiliation.XHTML
                         }
                     }
                     token = new ScriptToken(string.Join("", scriptTokens.ToArray()), ((TagToken)tagToken).Attributes);
-                    nextPos += 9;
+                    nextPos = Math.Min(nextPos + 9, source.Length);
                     return true;
                 }
                 else

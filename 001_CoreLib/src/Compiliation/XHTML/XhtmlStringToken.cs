@@ -21,7 +21,7 @@ namespace CoreLib.Compiliation.XHTML
 
         public int Type
         {
-            get { return (int)TokenType.XhtmlString; }
+            get { return TokenType.Literal; }
         }
 
         public bool IsImportant

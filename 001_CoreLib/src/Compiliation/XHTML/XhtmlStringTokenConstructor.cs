@@ -13,7 +13,7 @@ namespace CoreLib.Compiliation.XHTML
             char current = source[nextPos];
 
             builder.Clear();
-            // Stops before '<' or at the end of source. Always returns true, even with empty text.
+            // Stops before '<' or at the end of source. Returns false when no text was read.
             while (nextPos < source.Length && ((current = source[nextPos]) != '<'))
             {
                 // Advancing first lets GetEntityChar start just after the '&'.
@@ -30,7 +30,7 @@ namespace CoreLib.Compiliation.XHTML
 
             token = new XhtmlStringToken(builder.ToString());
 
-            return true;
+            return builder.Length != 0;
         }
     }
 }
