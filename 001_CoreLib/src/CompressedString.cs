@@ -70,9 +70,9 @@ namespace CoreLib
         }
 
         /// <summary>
-        /// Partial decompression: it stops once more than length bytes of UTF-8 have been produced,
-        /// so the result may be only a prefix. Callers pass the index they need to reach. The
-        /// uncompressed path always returns the full string.
+        /// Partial decompression: it stops once the UTF-8 produced holds more than length whole
+        /// characters, so the result may be only a prefix. Callers pass the index they need to
+        /// reach. The uncompressed path always returns the full string.
         /// </summary>
         private string ToString(int length)
         {
@@ -93,9 +93,9 @@ namespace CoreLib
                         {
                             ms2.Write(buffer, 0, len);
 
-                            // The check is on decoded bytes, not characters. With multibyte UTF-8
-                            // the prefix holds fewer characters than bytes.
-                            if (ms2.Length > length)
+                            // A character takes at most three bytes, and a cut one at most three
+                            // more, so this many bytes hold more than length whole characters.
+                            if (ms2.Length > 3L * (length + 1))
                             {
                                 break;
                             }
@@ -146,7 +146,7 @@ namespace CoreLib
 
         public int CompareTo(object obj)
         {
-            return this.ToString().CompareTo(obj);
+            return this.ToString().CompareTo(obj is CompressedString ? obj.ToString() : obj);
         }
 
         /// <summary>
@@ -248,8 +248,8 @@ namespace CoreLib
             if (other == null)
                 throw new ArgumentNullException("other");
 
-            // Only other.Length + 1 bytes are needed for the comparison to see whether this text
-            // is longer than other.
+            // Only other.Length + 1 characters are needed for the comparison to see whether this
+            // text is longer than other.
             return this.ToString(other.Length + 1).CompareTo(other);
         }
 
@@ -274,7 +274,7 @@ namespace CoreLib
         [ReliabilityContract(Consistency.WillNotCorruptState, Cer.MayFail)]
         public override bool Equals(object obj)
         {
-            return this.ToString().Equals(obj);
+            return this.ToString().Equals(obj is CompressedString ? obj.ToString() : obj);
         }
 
         /// <summary>
@@ -625,14 +625,18 @@ namespace CoreLib
             return this.ToString().LastIndexOfAny(anyOf, startIndex, count);
         }
         /// <summary>
-        /// A compressed instance hashes by its array reference, not by its text.
+        /// A compressed instance hashes by its text, like an uncompressed one; a disposed one
+        /// hashes to 0.
         /// </summary>
         public override int GetHashCode()
         {
             if (this.str != null)
                 return this.str.GetHashCode();
 
-            return this.data.GetHashCode();
+            if (this.data == null)
+                return 0;
+
+            return this.ToString().GetHashCode();
         }
 
         /// <summary>
@@ -761,7 +765,7 @@ namespace CoreLib
             return result;
         }
         /// <summary>
-        /// Only value.Length bytes are inflated, which is enough for the prefix test in most cases.
+        /// Only enough is inflated to hold value.Length characters.
         /// </summary>
         public bool StartsWith(string value)
         {
@@ -790,7 +794,7 @@ namespace CoreLib
             return new CompressedString(this.ToString().Substring(startIndex));
         }
         /// <summary>
-        /// Inflation stops after startIndex + length bytes instead of the whole payload.
+        /// Inflation stops after startIndex + length characters instead of the whole payload.
         /// </summary>
         public CompressedString Substring(int startIndex, int length)
         {
