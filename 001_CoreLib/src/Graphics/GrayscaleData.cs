@@ -29,8 +29,8 @@ namespace CoreLib.Graphics
         [DebuggerHidden]
         public GrayscaleData(RgbData data)
         {
-            // The weighted sum is inverted, so white RGB (255,255,255) gives 0 and black gives
-            // 255.
+            // Strength counts darkness, as the grey palette and RgbData read it: white RGB
+            // (255,255,255) gives 0 and black gives 255.
             Strength = (byte)(255 - (data.R * .3 + data.G * .59 + data.B * .11));
         }
 
@@ -43,22 +43,21 @@ namespace CoreLib.Graphics
         }
 
         /// <summary>
-        /// This writes Strength straight into every channel without undoing the inversion applied
-        /// by the RGB and ARGB constructors.
+        /// These undo the inversion applied by the RGB and ARGB constructors, so 0 gives white.
         /// </summary>
         [DebuggerHidden]
-        public ArgbData ToArgb() { return new ArgbData(255, Strength, Strength, Strength); }
+        public ArgbData ToArgb() { return new ArgbData(255, (byte)(255 - Strength), (byte)(255 - Strength), (byte)(255 - Strength)); }
         [DebuggerHidden]
-        public RgbData ToRgb() { return new RgbData(Strength, Strength, Strength); }
+        public RgbData ToRgb() { return new RgbData(this); }
         [DebuggerHidden]
         public GrayscaleData ToGrayscale() { return new GrayscaleData(Strength); }
         [DebuggerHidden]
-        public Color ToColor() { return Color.FromArgb(Strength, Strength, Strength); }
+        public Color ToColor() { return Color.FromArgb(255 - Strength, 255 - Strength, 255 - Strength); }
         /// <summary>
-        /// Unlike the constructors, this does not invert, so white gives 255.
+        /// Like the constructors, this inverts, so white gives 0.
         /// </summary>
         [DebuggerHidden]
-        public static GrayscaleData ToData(Color color) { return new GrayscaleData((byte)(color.R * .3 + color.G * .59 + color.B * .11)); }
+        public static GrayscaleData ToData(Color color) { return new GrayscaleData((byte)(255 - (color.R * .3 + color.G * .59 + color.B * .11))); }
 
         public static GrayscaleData Read(IStreamReader stream)
         {
@@ -147,8 +146,8 @@ namespace CoreLib.Graphics
         [DebuggerHidden]
         public bool Equals(ArgbData other)
         {
-            // It matches only an opaque grey whose three channels all equal Strength.
-            return Strength == other.R && Strength == other.G && Strength == other.B && other.A == 255;
+            // It matches only an opaque grey whose three channels all equal 255 - Strength.
+            return 255 - Strength == other.R && 255 - Strength == other.G && 255 - Strength == other.B && other.A == 255;
         }
 
         [DebuggerHidden]

@@ -153,9 +153,8 @@ namespace CoreLib.Graphics
                 return;
             }
 
-            // Only width and height are compared with the image size, not x + width. A rectangle
-            // starting inside can still run past the right or bottom edge.
-            if (x < 0 || y < 0 || width > Width || height > Height)
+            // The whole rectangle must lie inside the image.
+            if (x < 0 || y < 0 || x + width > Width || y + height > Height)
                 throw new ArgumentOutOfRangeException();
 
             for (int i = y; i < height + y; i++)
@@ -174,8 +173,11 @@ namespace CoreLib.Graphics
             if (x + width > Width || y + height > Height)
                 throw new ArgumentOutOfRangeException();
 
-            // The offset passed is an element index into the T array.
-            var ptr = Marshal.UnsafeAddrOfPinnedArrayElement(data, (width * y + x) * PixelWidth);
+            // The view shares the array, so it stays pinned until Dispose. The offset passed is an
+            // element index into the T array.
+            if (!Bitmaphandle.IsAllocated)
+                Bitmaphandle = GCHandle.Alloc(data, GCHandleType.Pinned);
+            var ptr = Marshal.UnsafeAddrOfPinnedArrayElement(data, Width * y + x);
             PixelFormat format;
 
             // DuoColor and Grayscale both map to 8bpp indexed, but only Grayscale gets the gray
@@ -196,8 +198,8 @@ namespace CoreLib.Graphics
             }
 
             // The bitmap wraps the buffer memory directly and does not copy it, so it shares
-            // pixels with this image.
-            Bitmap b = new Bitmap(width, height, width * PixelWidth, format, ptr);
+            // pixels with this image; its rows are a whole image row apart.
+            Bitmap b = new Bitmap(width, height, Width * PixelWidth, format, ptr);
             if (ColorType == CoreLib.Graphics.ColorType.Grayscale)
             {
                 b.Palette = grayPalette;
@@ -207,21 +209,22 @@ namespace CoreLib.Graphics
 
         protected override System.Drawing.Bitmap LoadPicture()
         {
-            // Pinning keeps the array from moving while the bitmap uses its address; Dispose
-            // frees it.
-            Bitmaphandle = GCHandle.Alloc(data, GCHandleType.Pinned);
+            // Pinning keeps the array from moving while the bitmap or a view uses its address;
+            // Dispose frees it.
+            if (!Bitmaphandle.IsAllocated)
+                Bitmaphandle = GCHandle.Alloc(data, GCHandleType.Pinned);
             BitmapPointer = Marshal.UnsafeAddrOfPinnedArrayElement(data, 0);
-            if (ColorType == CoreLib.Graphics.ColorType.Rgb)
+            // libgdiplus misreads a 24bpp bitmap over caller memory, and GDI+ takes caller memory
+            // only with rows of a multiple of four bytes, so such bitmaps get their own memory and
+            // a copy of the pixels as they are now.
+            if (ColorType == CoreLib.Graphics.ColorType.Rgb || Width * PixelWidth % 4 != 0)
             {
-                // libgdiplus misreads a 24bpp bitmap over caller memory, so an RGB bitmap gets
-                // its own memory and a copy of the pixels as they are now, and the array needs
-                // no pin after it.
                 Bitmap rgb = new Bitmap(Width, Height, PixelFormat);
                 var bits = rgb.LockBits(new Rectangle(0, 0, Width, Height), ImageLockMode.WriteOnly, PixelFormat);
                 for (int y = 0; y < Height; y++)
                     CoreLib.Interop.Win32.Kernel.CopyMemory(bits.Scan0 + y * bits.Stride, BitmapPointer + y * Width * PixelWidth, Width * PixelWidth);
                 rgb.UnlockBits(bits);
-                Bitmaphandle.Free();
+                if (ColorType == CoreLib.Graphics.ColorType.Grayscale) rgb.Palette = grayPalette;
                 return rgb;
             }
             Bitmap b = new Bitmap(Width, Height, Width * PixelWidth, PixelFormat, BitmapPointer);
@@ -416,7 +419,9 @@ namespace CoreLib.Graphics
 
             GCHandle dataHandle = GCHandle.Alloc(data.data, GCHandleType.Pinned);
             IntPtr pinnedDataHandle = Marshal.UnsafeAddrOfPinnedArrayElement(data.data, 0);
-            CoreLib.Interop.Win32.Kernel.CopyMemory(pinnedDataHandle, bitmapHandle, b.Width * b.Height * data.PixelWidth);
+            // Bitmap rows are padded to a multiple of four bytes, so each row is copied on its own.
+            for (int y = 0; y < b.Height; y++)
+                CoreLib.Interop.Win32.Kernel.CopyMemory(pinnedDataHandle + y * b.Width * data.PixelWidth, bitmapHandle + y * bmpData.Stride, b.Width * data.PixelWidth);
             // Unlock and unpin only after the copy, since both addresses must stay valid during
             // CopyMemory.
             b.UnlockBits(bmpData);

@@ -81,14 +81,18 @@ namespace CoreLib.Graphics
         /// </summary>
         void UpdateBounds(Point newPoint)
         {
+            // Right and Bottom are kept where they are when Left or Top moves.
+            int right = bounds.Right, bottom = bounds.Bottom;
             if (newPoint.X < bounds.Left)
                 bounds.X = newPoint.X;
-            if (newPoint.X > bounds.Right)
-                bounds.Width = newPoint.X - bounds.X;
+            if (newPoint.X > right)
+                right = newPoint.X;
             if (newPoint.Y < bounds.Top)
                 bounds.Y = newPoint.Y;
-            if (newPoint.Y > bounds.Bottom)
-                bounds.Height = newPoint.Y - bounds.Y;
+            if (newPoint.Y > bottom)
+                bottom = newPoint.Y;
+            bounds.Width = right - bounds.X;
+            bounds.Height = bottom - bounds.Y;
         }
 
         /// <summary>
@@ -184,11 +188,11 @@ namespace CoreLib.Graphics
         [System.Diagnostics.DebuggerHidden]
         public Region Clone()
         {
-            // Copies the points directly, so the clone's bounds stay inverted and its sorted flag
-            // is false.
+            // Copies the points and the bounds directly; the clone's sorted flag is false.
             Region ret = new Region(this.data.Count);
             foreach (Point item in data)
                 ret.data.Add(item);
+            ret.bounds = bounds;
             return ret;
         }
         [System.Diagnostics.DebuggerHidden]
@@ -200,13 +204,13 @@ namespace CoreLib.Graphics
         static Comparisons comparer = new Comparisons();
         public void Sort()
         {
-            if (sorted)
+            // An empty region keeps its empty bounds.
+            if (sorted || data.Count == 0)
                 return;
             sorted = true;
             data.Sort(comparer);
             // Sort orders points by comparer and reads the X extent from the first and last
-            // element; this holds only if comparer orders by X first. This line throws on an empty
-            // region.
+            // element; this holds only if comparer orders by X first.
             bounds = Rectangle.FromLTRB(data[0].X, 1, data[data.Count - 1].X, 1);
             int buffer1 = int.MaxValue;
             int buffer2 = int.MinValue;

@@ -4,11 +4,11 @@ namespace CoreLib.Interop.Win32
 	{
 		#region Properties
 		/// <summary>
-		/// Stored as double here.
+		/// Four-byte floats, as the native structure holds them.
 		/// </summary>
-		public double abcfA;
-		public double abcfB;
-		public double abcfC;
+		public float abcfA;
+		public float abcfB;
+		public float abcfC;
 		#endregion //Properties
 	}
 }

@@ -3,16 +3,16 @@ using System.Runtime.InteropServices;
 namespace CoreLib.Interop.Win32
 {
 	/// <summary>
-	/// Sequential layout keeps the six doubles in declared order for Win32 interop.
+	/// Sequential layout keeps the six four-byte floats in declared order for Win32 interop.
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential)]
 	public struct XFORM
 	{
-		public double eM11;
-		public double eM12;
-		public double eM21;
-		public double eM22;
-		public double eDx;
-		public double eDy;
+		public float eM11;
+		public float eM12;
+		public float eM21;
+		public float eM22;
+		public float eDx;
+		public float eDy;
 	}
 }
