@@ -130,8 +130,10 @@ namespace CoreLib.Io
 		private void FillBuffer(int numBytes)
 		{
 			if (numBytes < 1 || numBytes > 16) throw new Exception();
-			try { stream.Read(buffer, 0, numBytes); }
+			int read = 0, count = 0;
+			try { while (read < numBytes && (count = stream.Read(buffer, read, numBytes - read)) > 0) read += count; }
 			catch (NullReferenceException nrEx) { Throw(nrEx); }
+			if (read < numBytes) throw new EndOfStreamException();
 		}
 
 		/// <summary>
@@ -146,8 +148,10 @@ namespace CoreLib.Io
 		public byte[] ReadBytes(int count)
 		{
 			byte[] newBuffer = new byte[count];
-			try { stream.Read(newBuffer, 0, count); }
+			int read = 0, length = 0;
+			try { while (read < count && (length = stream.Read(newBuffer, read, count - read)) > 0) read += length; }
 			catch (NullReferenceException nrEx) { Throw(nrEx); }
+			if (read < count) throw new EndOfStreamException();
 			return newBuffer;
 		}
 		
@@ -278,11 +282,11 @@ namespace CoreLib.Io
 		[DebuggerHidden]
 		public string ReadString()
 		{
-			int length = ReadInt32BigEndian();
+			int length = ReadInt32();
 			StringBuilder sb = new StringBuilder(length);
 			for (int i = 0; i < length; i++)
 			{
-				sb.Append((char)ReadInt16BigEndian());
+				sb.Append((char)ReadInt16());
 			}
 			return sb.ToString();
 		}
@@ -303,8 +307,9 @@ namespace CoreLib.Io
 		[DebuggerHidden]
 		public string ReadPaddedPascalString(int pad)
 		{
+			int start = Position;
 			string result = ReadPascalString();
-			Position += (result.Length + 1) % pad;
+			Position += (pad - (Position - start) % pad) % pad;
 			return result;
 		}
 		/// <summary>
@@ -338,6 +343,7 @@ namespace CoreLib.Io
 			StringBuilder sb = new StringBuilder();
 			while (true)
 			{
+				if (Position >= Length) throw new EndOfStreamException();
 				char current = ReadByte().ToChar();
 				if (current == '\0') return sb.ToString();
 				sb.Append(current);
@@ -557,7 +563,7 @@ namespace CoreLib.Io
 		public void WritePaddedPascalString(string s, int pad)
 		{
 			WritePascalString(s);
-			Pad((s.Length + 1) % pad);
+			Pad((pad - (s.Length + 1) % pad) % pad);
 		}
 		/// <summary>
 		/// Writes a <see cref="string"/> in the format of a fixed-length pascal <see cref="string"/>, without the first or last <see cref="byte"/>.

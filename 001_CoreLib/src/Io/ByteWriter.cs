@@ -151,9 +151,9 @@ namespace CoreLib.Io
 		public void WriteAsPaddedPascalString(String s, Int32 pad)
 		{
 			WriteAsPascalString (s);
-			// Adds (length + 1) % pad zero bytes, counting the length prefix: "abc" with pad 4
-			// gives 4 % 4 = 0 extra bytes, "ab" gives 3.
-			Pad ((s.Length + 1) % pad);
+			// Adds the zero bytes that bring length + 1, counting the length prefix, to a multiple
+			// of pad: "abc" with pad 4 gives 0 extra bytes, "ab" gives 1.
+			Pad ((pad - (s.Length + 1) % pad) % pad);
 		}
 
 		[DebuggerHidden]
@@ -212,6 +212,8 @@ namespace CoreLib.Io
 		{
 			// Commit runs even from the finalizer, and after a disposing call has cleared data and
 			// path a second Dispose or Close has nothing left to write.
+			if (path == null)
+				return;
 			Commit ();
 
 			if (disposing) {

@@ -267,7 +267,9 @@ namespace CoreLib.Io
         public static List<string> ReadAndCleanLines(string path, Encoding encoding)
         {
             List<string> lines;
-            TryReadAllLines(path, encoding, out lines);
+            // A file that can't be read is reported, as ReadAllText reports it.
+            if (TryReadAllLines(path, encoding, out lines) != FileError.Success)
+                throw new IOException(currentError + ": " + path);
 
             lines = lines.ConvertAll(s => s.ChangeTrim());
 

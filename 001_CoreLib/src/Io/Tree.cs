@@ -131,13 +131,17 @@ namespace CoreLib.Io
         /// </summary>
         public override void GetSaveString(ref StringBuilder source)
         {
-            // Depth sets the indent, and the root's depth of -1 writes no tabs.
+            // Depth sets the indent, and the root's depth of -1 writes no tabs and no braces of
+            // its own, so a saved file reads back with the same root.
             for (int j = 0; j < Depth; j++)// extra level on main
             {
                 source.Append("\t");
             }
-            source.Append(Key);
-            source.Append(" = { \r\n");
+            if (Depth >= 0)
+            {
+                source.Append(Key);
+                source.Append(" = { \r\n");
+            }
             foreach (Twig t in Twigs)
             {
                 t.GetSaveString(ref source);
@@ -150,7 +154,8 @@ namespace CoreLib.Io
             {
                 source.Append("\t");
             }
-            source.Append("}\r\n");
+            if (Depth >= 0)
+                source.Append("}\r\n");
         }
     }
 
@@ -245,6 +250,12 @@ namespace CoreLib.Io
                     case ParseMode.TwigParse:
                         if (t == '}')
                         {
+                            // A last value right before the brace ends here too.
+                            if (current.Length != 0)
+                            {
+                                twig.values.Add(current.ToString());
+                                current.Clear();
+                            }
                             mode = ParseMode.Normal;
                             break;
                         }
@@ -332,9 +343,8 @@ namespace CoreLib.Io
                                             stack.Peek().Twigs.Add(twig);
                                             left = "";
                                             right = "";
-                                            // This steps back once more so that the twig parser
-                                            // sees the first value's first character.
-                                            parseLocation--;
+                                            // The twig parser starts on the first value's first
+                                            // character.
                                             mode = ParseMode.TwigParse;
                                             leftFilled = true;
                                             isMaybeBranch = false;

@@ -34,12 +34,16 @@ namespace CoreLib.Localization
 			length = data.Length;
 			buffer = 0;
 			sb.Clear();
+			currentStrings.Clear();
 			while (true)
 			{
 				if (buffer >= length)
 				{//If we have collected any extra strings, force them into the collection
-					if (currentStrings.Count != 0)
+					if (currentStrings.Count != 0 || sb.Length != 0)
+					{
+						currentStrings.Add(sb.ToString());
 						this.defs.Add(currentStrings.ToArray());
+					}
 					break;
 				}
 				c = data[buffer++];
@@ -49,6 +53,9 @@ namespace CoreLib.Localization
 				{
 					//Its used to move past the \n as on windows \r\n is used
 					buffer++;
+					//The last field has no caret after it
+					currentStrings.Add(sb.ToString());
+					sb.Clear();
 					this.defs.Add(currentStrings.ToArray());
 					currentStrings.Clear();
 				}
