@@ -9,7 +9,7 @@ namespace CoreLib
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
             var output = string.Empty;
-            // A null parameter throws. Any null value in the array throws too.
+            // A null parameter throws. A null value adds no text.
             var spacer = parameter.ToString();
 
             foreach (var value in values)
@@ -18,7 +18,7 @@ namespace CoreLib
                 // empty strings therefore get no spacer, which is not the case after that point.
                 if (output != string.Empty)
                     output += spacer;
-                output += value.ToString();
+                output += System.Convert.ToString(value);
             }
 
             return output;

@@ -75,6 +75,13 @@ namespace CoreLib.Threading
 
             set
             {
+                // The consoles belong to the window's thread, so another thread's change is
+                // made there.
+                if (!Dispatcher.CheckAccess())
+                {
+                    Dispatcher.Invoke(() => InnerStackOrientation = value);
+                    return;
+                }
                 // Consoles are updated only when the value actually changes; the field and the
                 // notification are set either way.
                 if (innerStackOrientation != value)
@@ -90,10 +97,13 @@ namespace CoreLib.Threading
         }
         /// <summary>
         /// Returns null, not the existing console, when this thread already has one, so callers
-        /// must handle null on a repeated call.
+        /// must handle null on a repeated call. A call from another thread is made on the
+        /// window's thread, one at a time.
         /// </summary>
         public ThreadConsole AddThreadConsole(Thread thread)
         {
+            if (!Dispatcher.CheckAccess())
+                return Dispatcher.Invoke(() => AddThreadConsole(thread));
             ThreadConsole thread_console;
             if (consoles.Find(item => item.TrackingThread == thread) != null)
                 return null;
@@ -110,10 +120,16 @@ namespace CoreLib.Threading
         }
 
         /// <summary>
-        /// If the thread has no console, Find yields null and both Remove calls do nothing.
+        /// If the thread has no console, Find yields null and both Remove calls do nothing. A call
+        /// from another thread is made on the window's thread.
         /// </summary>
         public void RemoveThreadConsole(Thread thread)
         {
+            if (!Dispatcher.CheckAccess())
+            {
+                Dispatcher.Invoke(() => RemoveThreadConsole(thread));
+                return;
+            }
             ThreadConsole console = consoles.Find(output => output.TrackingThread == thread);
             consoles.Remove(console);
             stack.Children.Remove(console);
@@ -211,7 +227,8 @@ namespace CoreLib.Threading
         public static void Shutdown()
         {
             // Throws if Instance was never touched, because app is only assigned on the UI thread.
-            app.Shutdown();
+            // The application belongs to that thread, so the shutdown is made there.
+            app.Dispatcher.Invoke(() => app.Shutdown());
         }
 
     }
