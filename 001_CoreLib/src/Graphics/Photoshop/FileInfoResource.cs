@@ -27,8 +27,8 @@ namespace CoreLib.Graphics.Photoshop
         public const int Caption = 120;
         public const int Writer = 122;
         /// <summary>
-        /// A record number not in the list below is stored under key 0. Dictionary.Add throws on a
-        /// second unknown record or a repeated record number.
+        /// A record number not in the list below is stored under key 0. Repeated records, such as
+        /// several keywords, are joined with ", ".
         /// </summary>
         Dictionary<int, string> data = new Dictionary<int, string>(7);
 
@@ -111,7 +111,7 @@ namespace CoreLib.Graphics.Photoshop
                         break;
                 }
 
-                data.Add(key, value);
+                data[key] = data.ContainsKey(key) ? data[key] + ", " + value : value;
                 // Skips the two bytes that follow each record before reading the next one.
                 stream.Position += 2;
             }

@@ -75,7 +75,7 @@ namespace CoreLib.Graphics.Photoshop
                 //Load image data
 
                 stream.Position = imageDataStart;
-                Layer.LoadImage(stream, channels, ImageWidth, ImageHeight, true, type);
+                image = Layer.LoadImage(stream, channels, ImageWidth, ImageHeight, true, type);
 
                 return image;
             });
@@ -87,10 +87,10 @@ namespace CoreLib.Graphics.Photoshop
             stream.Position = 12;
 
             // Header fields are big-endian and read in file order after the seek past the first 12
-            // bytes.
+            // bytes; the height comes before the width.
             NumChannels = stream.ReadInt16BigEndian();
-            ImageWidth = stream.ReadInt32BigEndian();
             ImageHeight = stream.ReadInt32BigEndian();
+            ImageWidth = stream.ReadInt32BigEndian();
             Depth = stream.ReadInt16BigEndian();
             ColorMode = (ColorMode)stream.ReadInt16BigEndian();
 

@@ -30,8 +30,8 @@ namespace CoreLib.Graphics.Photoshop
 
         public override int MeasureLength()
         {
-            // Three 4-byte ints plus 5 bytes per guide; two guides give 12 + 10 = 22.
-            return 4 * 3 + (guides != null ? 5 * guides.Count : 0);
+            // Four 4-byte ints plus 5 bytes per guide; two guides give 16 + 10 = 26.
+            return 4 * 4 + (guides != null ? 5 * guides.Count : 0);
         }
 
         public override void WriteDataInternal(BinaryStream stream)

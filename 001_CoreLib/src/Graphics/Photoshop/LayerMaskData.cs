@@ -18,7 +18,8 @@ namespace CoreLib.Graphics.Photoshop
         {
             // A leading zero size means there is no mask record; the properties then keep their
             // default values.
-            if (stream.ReadInt32BigEndian() != 0)
+            int size = stream.ReadInt32BigEndian();
+            if (size != 0)
             {
                 HasMask = true;
                 Top = stream.ReadInt32BigEndian();
@@ -28,8 +29,9 @@ namespace CoreLib.Graphics.Photoshop
                 DefaultColor = stream.ReadByte();
 
                 Flags = (LayerMaskFlags)stream.ReadByte();
-                // Skips two bytes after the flags so the stream ends at the end of the record.
-                stream.Position += 2;
+                // Skips the rest of the record after the 18 bytes read, so the stream ends at its
+                // end.
+                stream.Position += size - 18;
             }
         }
     }

@@ -7,7 +7,7 @@ namespace CoreLib.Graphics.Photoshop
         public abstract string Key { get; }
 
         /// <summary>
-        /// Unknown keys return null without consuming their data, so the list can hold null
+        /// Unknown keys return null after their data is skipped, so the list can hold null
         /// entries.
         /// </summary>
         public static LayerResource MakeResource(ByteReader stream)
@@ -17,7 +17,9 @@ namespace CoreLib.Graphics.Photoshop
             switch (key)
             {
                 case Patterns.ResourceKey: return new Patterns(stream);
-                default: return null;
+                default:
+                    stream.Position += stream.ReadInt32BigEndian();
+                    return null;
             }
         }
     }

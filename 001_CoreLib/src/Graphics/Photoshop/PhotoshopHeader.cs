@@ -34,6 +34,7 @@ namespace CoreLib.Graphics.Photoshop
 		public void WriteData(BinaryStream stream)
 		{
 			stream.WriteFixedLengthPascalString("8BIM");
+			stream.WriteInt16BigEndian(Id);
 			stream.WritePaddedPascalString(Name, 2);
 			stream.WriteInt32BigEndian(MeasureLength());
 			WriteDataInternal(stream);
