@@ -60,6 +60,18 @@ namespace MapTools.Tests
 			Assert.Equal(new ushort[] { 2, 5 }, Global.AdjacentTable[1].ToArray());
 		}
 
+		[Fact]
+		public void LightmapsAndOwnershipsCompareByContent()
+		{
+			var map = new Lightmap(LightmapOption.LightMap1, game.MapFolder);
+			var same = new Lightmap(LightmapOption.LightMap1, game.MapFolder);
+
+			Assert.True(map.Equals(same));
+			same[0, 0] = same[1, 0];
+			Assert.False(map.Equals(same));
+			Assert.False(new PixelOwnership(1).Equals(null));
+		}
+
 		/// <summary>
 		/// 2, 3, 5 and 17 owners take 1, 2, 4 and 8 bits of ownership per leaf.
 		/// </summary>

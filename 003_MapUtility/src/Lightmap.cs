@@ -541,13 +541,20 @@ namespace MapUtility
             g.DrawImageUnscaled((Bitmap)canvas.InternalBitmap, (xi - xStart) * 32, (yi - yStart) * 32);
         }
 
-        //Compares this lightmap to another
+        //Compares this lightmap to another, block by decoded block
         public bool Equals(Lightmap other)
         {
             if (Width != other.Width) return false;
             if (Height != other.Height) return false;
             for (int i = 0; i < Blocks.Length; i++)
-                if (!ReferenceEquals(Blocks[i], other.Blocks[i])) return false;
+            {
+                Blocks[i].EnsureDecompressed();
+                other.Blocks[i].EnsureDecompressed();
+                bool same = Blocks[i].Equals(other.Blocks[i]);
+                Blocks[i].DiscardData();
+                other.Blocks[i].DiscardData();
+                if (!same) return false;
+            }
             return true;
         }
 

@@ -69,6 +69,10 @@ namespace MapUtility
 			{
 				return false;
 			}
+			catch (NullReferenceException)
+			{
+				return false;
+			}
 		}
 
 		[DebuggerHidden]
@@ -105,8 +109,9 @@ namespace MapUtility
 		[DebuggerHidden]
 		public override int GetHashCode()
 		{
-			// This hashes every field, even ones Equals ignores for non-borders, so two equal
-			// non-borders only hash alike when their unused fields match.
+			// Non-borders hash by owner alone, as Equals ignores their other fields.
+			if (!this.IsBorder)
+				return this.OwnerId.GetHashCode();
 			return this.OwnerId.GetHashCode() ^ this.data.GetHashCode() ^ this.OtherOwner.GetHashCode();
 		}
 		#endregion

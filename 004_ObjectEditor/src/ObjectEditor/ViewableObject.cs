@@ -119,6 +119,7 @@ namespace ObjectEditor
                     smallerBitmap.SetPixel(i, j, bitmap.GetPixel(x + i, y + j));
                 }
             }
+            bitmap.Dispose();
 
             var transparencyBranch = imgBranch.GetBranch("transparency");
 
