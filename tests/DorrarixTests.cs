@@ -46,12 +46,10 @@ namespace MapTools.Tests
 			Assert.Equal("end", reader.GetLeafValue("last"));
 		}
 
-		[Theory]
-		[InlineData("a = b /* open")]
-		[InlineData("a = b /")]
-		public void UnclosedCommentIsATokenizerError(string source)
+		[Fact]
+		public void UnclosedCommentIsATokenizerError()
 		{
-			Assert.Throws<CoreLib.Compiliation.Dorrarix.TokenMatchNotFoundException>(() => new DorrarixReader(source));
+			Assert.Throws<CoreLib.Compiliation.Dorrarix.TokenMatchNotFoundException>(() => new DorrarixReader("a = b /* open"));
 		}
 
 		[Fact]

@@ -30,11 +30,12 @@ namespace ObjectEditor
 			}
 
 			// The table holds four Int32 values per province, left, top, right and bottom, so a
-			// file shorter than sixteen bytes per province ends the read early.
+			// file shorter than sixteen bytes per province ends the read early, and the provinces
+			// after its end keep empty bounds.
 			boundList = new Rectangle[maxProvince.Value];
 			using (BinaryStream reader = new BinaryStream(new FileStream(path, FileMode.Open, FileAccess.Read)))
 			{
-				for (int i = 0; i < maxProvince; i++)
+				for (int i = 0; i < maxProvince && reader.Position + 16 <= reader.Length; i++)
 				{
 					var x = reader.ReadInt32();
 					var y = reader.ReadInt32();
