@@ -43,16 +43,17 @@ namespace CoreLib.Graphics
         }
 
         /// <summary>
-        /// These undo the inversion applied by the RGB and ARGB constructors, so 0 gives white.
+        /// These undo the inversion applied by the RGB and ARGB constructors, so 0 gives white;
+        /// RgbData(GrayscaleData) holds that inversion.
         /// </summary>
         [DebuggerHidden]
-        public ArgbData ToArgb() { return new ArgbData(255, (byte)(255 - Strength), (byte)(255 - Strength), (byte)(255 - Strength)); }
+        public ArgbData ToArgb() { return ToRgb().ToArgb(); }
         [DebuggerHidden]
         public RgbData ToRgb() { return new RgbData(this); }
         [DebuggerHidden]
         public GrayscaleData ToGrayscale() { return new GrayscaleData(Strength); }
         [DebuggerHidden]
-        public Color ToColor() { return Color.FromArgb(255 - Strength, 255 - Strength, 255 - Strength); }
+        public Color ToColor() { return ToRgb().ToColor(); }
         /// <summary>
         /// Like the constructors, this inverts, so white gives 0.
         /// </summary>
@@ -146,8 +147,8 @@ namespace CoreLib.Graphics
         [DebuggerHidden]
         public bool Equals(ArgbData other)
         {
-            // It matches only an opaque grey whose three channels all equal 255 - Strength.
-            return 255 - Strength == other.R && 255 - Strength == other.G && 255 - Strength == other.B && other.A == 255;
+            // It matches only the opaque grey that ToArgb gives.
+            return ToArgb() == other;
         }
 
         [DebuggerHidden]

@@ -130,10 +130,18 @@ namespace CoreLib.Io
 		private void FillBuffer(int numBytes)
 		{
 			if (numBytes < 1 || numBytes > 16) throw new Exception();
-			int read = 0, count = 0;
-			try { while (read < numBytes && (count = stream.Read(buffer, read, numBytes - read)) > 0) read += count; }
+			ReadExactly(buffer, numBytes);
+		}
+		/// <summary>
+		/// Reads count bytes into target, over as many reads as the stream needs, and throws at
+		/// the end of the stream instead of leaving the rest unread.
+		/// </summary>
+		private void ReadExactly(byte[] target, int count)
+		{
+			int read = 0, length = 0;
+			try { while (read < count && (length = stream.Read(target, read, count - read)) > 0) read += length; }
 			catch (NullReferenceException nrEx) { Throw(nrEx); }
-			if (read < numBytes) throw new EndOfStreamException();
+			if (read < count) throw new EndOfStreamException();
 		}
 
 		/// <summary>
@@ -148,10 +156,7 @@ namespace CoreLib.Io
 		public byte[] ReadBytes(int count)
 		{
 			byte[] newBuffer = new byte[count];
-			int read = 0, length = 0;
-			try { while (read < count && (length = stream.Read(newBuffer, read, count - read)) > 0) read += length; }
-			catch (NullReferenceException nrEx) { Throw(nrEx); }
-			if (read < count) throw new EndOfStreamException();
+			ReadExactly(newBuffer, count);
 			return newBuffer;
 		}
 		
