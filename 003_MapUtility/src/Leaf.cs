@@ -194,10 +194,10 @@ namespace MapUtility
         public Leaf FindCoordinates(int x, int y)
         {
             var block = TopParent;
-            if (y >= block.WholeMap.Height * 32)
+            if (y >= block.WholeMap.Height * Global.BlockHeight)
                 return null;
-            if (x >= block.WholeMap.Width * 32)
-                x -= block.WholeMap.Width * 32;
+            if (x >= block.WholeMap.Width * Global.BlockWidth)
+                x -= block.WholeMap.Width * Global.BlockWidth;
             // The rightmost column's right neighbour is column 0, matching the horizontal wrap.
             var rightX = (block.X + 1 < block.WholeMap.Width ? block.X + 1 : 0);
             var bottomY = (block.Y + 1 < block.WholeMap.Height ? block.Y + 1: (int?)null);

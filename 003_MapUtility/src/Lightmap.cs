@@ -166,7 +166,7 @@ namespace MapUtility
             if (y + captureHeight > Height) captureHeight = Height - y;
             if (captureWidth <= 0 || captureHeight <= 0) return null;
 
-            var canvas = new ImageData<T>(captureWidth * 32, captureHeight * 32);
+            var canvas = new ImageData<T>(captureWidth * Global.BlockWidth, captureHeight * Global.BlockHeight);
 
             for (int i = 0; i < captureWidth; i++)
             {
@@ -178,7 +178,7 @@ namespace MapUtility
                     // discarded afterwards, so only one block's tree is held in memory at a time.
                     Blocks[y_j * Width + x_i].EnsureDecompressed();
 
-                    DrawGenericLeafData(i * 32, j * 32, Blocks[y_j * Width + x_i], colorer, canvas);
+                    DrawGenericLeafData(i * Global.BlockWidth, j * Global.BlockHeight, Blocks[y_j * Width + x_i], colorer, canvas);
 
                     if (discardData)
                         Blocks[y_j * Width + x_i].DiscardData();
@@ -219,8 +219,8 @@ namespace MapUtility
         {
             // The last visible block column is bounds.Right / 32 plus one extra, so a partly
             // visible block is also drawn; the result is clamped to the map.
-            int rightX = bounds.Right / 32 + 1;
-            int bottomY = bounds.Bottom / 32 + 1;
+            int rightX = bounds.Right / Global.BlockWidth + 1;
+            int bottomY = bounds.Bottom / Global.BlockHeight + 1;
 
             rightX += xStart; bottomY += yStart;
 
@@ -233,10 +233,10 @@ namespace MapUtility
         {
             // Adds one extra block on each side of the bounds, clamped to the map, so partly
             // visible edge blocks are included.
-            int xi = (bounds.Left / 32) - 1;
-            int xc = bounds.Right / 32 + 1;
-            int yi = bounds.Top / 32 - 1;
-            int yc = bounds.Bottom / 32 + 1;
+            int xi = (bounds.Left / Global.BlockWidth) - 1;
+            int xc = bounds.Right / Global.BlockWidth + 1;
+            int yi = bounds.Top / Global.BlockHeight - 1;
+            int yc = bounds.Bottom / Global.BlockHeight + 1;
             xi += xStart; xc += xStart;
             yi += yStart; yc += yStart;
             if (xi < 0) xi = 0;
@@ -248,7 +248,7 @@ namespace MapUtility
             if (xMax > xc) xMax = xc;
             if (yMax > yc) yMax = yc;
 
-            var canvas = new ImageData<T>(32 * (xc - xi), 32 * (yc - yi));
+            var canvas = new ImageData<T>(Global.BlockWidth * (xc - xi), Global.BlockHeight * (yc - yi));
 
             //Draw all blocks onto canvas
             for (int j = yi; j < yMax; j++)
@@ -257,14 +257,14 @@ namespace MapUtility
                 {
                     this[i, j].EnsureDecompressed();
 
-                    DrawGenericLeafData((i - xi) * 32, (j - yi) * 32, this[i, j], colorer, canvas);
+                    DrawGenericLeafData((i - xi) * Global.BlockWidth, (j - yi) * Global.BlockHeight, this[i, j], colorer, canvas);
 
                     this[i, j].DiscardData();
                 }
             }
 
             //Draw canvas
-            g.DrawImageUnscaled((Bitmap)canvas.InternalBitmap, (xi - xStart) * 32, (yi - yStart) * 32);
+            g.DrawImageUnscaled((Bitmap)canvas.InternalBitmap, (xi - xStart) * Global.BlockWidth, (yi - yStart) * Global.BlockHeight);
         }
 
         public ImageData<ArgbData> GetBorderLayer(int x, int y, int width, int height)
@@ -371,21 +371,19 @@ namespace MapUtility
                     return;
                 }
 
-                // The neighbour variable names are swapped: right holds the bottom-right leaf and
-                // bottomRight holds the right leaf. The corner values below are read accordingly.
-                Leaf right = l.BottomRightNeighbor;
+                Leaf bottomRight = l.BottomRightNeighbor;
                 Leaf bottom = l.BottomNeighbor;
-                Leaf bottomRight = l.RightNeighbor;
+                Leaf right = l.RightNeighbor;
 
-                if (right == null || bottom == null || bottomRight == null)
+                if (bottomRight == null || bottom == null || right == null)
                 {
                     canvas.FillRectangle(x, y, l.Shift, l.Shift, Scales[l.GrayscaleColor]);
                     return;
                 }
                 var lefttop = l.DeepGrayscaleColor;
-                var righttop = bottomRight.DeepGrayscaleColor;
+                var righttop = right.DeepGrayscaleColor;
                 var leftbottom = bottom.DeepGrayscaleColor;
-                var rightbottom = right.DeepGrayscaleColor;
+                var rightbottom = bottomRight.DeepGrayscaleColor;
                 if (lefttop == righttop && righttop == leftbottom && rightbottom == leftbottom)
                 {
                     canvas.FillRectangle(x, y, l.Shift, l.Shift, Scales[lefttop >> 2]);
@@ -428,7 +426,7 @@ namespace MapUtility
             if (y + captureHeight > Height) captureHeight = Height - y;
             if (captureWidth <= 0 || captureHeight <= 0) return null;
 
-            var canvas = new ImageData<RgbData>(captureWidth * 32, captureHeight * 32);
+            var canvas = new ImageData<RgbData>(captureWidth * Global.BlockWidth, captureHeight * Global.BlockHeight);
 
             for (int x_i = 0; x_i < captureWidth; x_i++)
             {
@@ -454,7 +452,7 @@ namespace MapUtility
 
                     // Neighbours are discarded only after drawing, since DrawLeaf reads their
                     // leaves.
-                    DrawLeaf(x_i * 32, y_j * 32, Blocks[Y * Width + X], canvas);
+                    DrawLeaf(x_i * Global.BlockWidth, y_j * Global.BlockHeight, Blocks[Y * Width + X], canvas);
 
                     Blocks[Y * Width + rightX].DiscardData();
                     if (Y + 1 < Height)
@@ -475,8 +473,8 @@ namespace MapUtility
 
         public void DrawTrueColoredGrayscaleLayer(Graphics g, Rectangle bounds, int xStart, int yStart)
         {
-            int xMax = bounds.Right / 32 + 1;
-            int yMax = bounds.Bottom / 32 + 1;
+            int xMax = bounds.Right / Global.BlockWidth + 1;
+            int yMax = bounds.Bottom / Global.BlockHeight + 1;
             xMax += xStart; yMax += yStart;
 
             if (xMax > Width) xMax = Width;
@@ -487,10 +485,10 @@ namespace MapUtility
 
         public void DrawTrueColoredGrayscaleLayer(Graphics g, Rectangle bounds, int xStart, int yStart, int xMax, int yMax)
         {
-            int xi = (bounds.Left / 32) - 1;
-            int xc = bounds.Right / 32 + 1;
-            int yi = bounds.Top / 32 - 1;
-            int yc = bounds.Bottom / 32 + 1;
+            int xi = (bounds.Left / Global.BlockWidth) - 1;
+            int xc = bounds.Right / Global.BlockWidth + 1;
+            int yi = bounds.Top / Global.BlockHeight - 1;
+            int yc = bounds.Bottom / Global.BlockHeight + 1;
 
             xi += xStart;
             xc += xStart;
@@ -505,7 +503,7 @@ namespace MapUtility
             if (xMax > xc) xMax = xc;
             if (yMax > yc) yMax = yc;
 
-            var canvas = new ImageData<RgbData>(32 * (xc - xi), 32 * (yc - yi));
+            var canvas = new ImageData<RgbData>(Global.BlockWidth * (xc - xi), Global.BlockHeight * (yc - yi));
 
             //Draw all blocks onto canvas
             for (int x = xi; x < xMax; x++)
@@ -525,7 +523,7 @@ namespace MapUtility
                     }
 
                     //Draw to canvas
-                    DrawLeaf((x - xi) * 32, (y - yi) * 32, this[x, y], canvas);
+                    DrawLeaf((x - xi) * Global.BlockWidth, (y - yi) * Global.BlockHeight, this[x, y], canvas);
 
                     this[rightX, y].DiscardData();
                     if (y + 1 < Height)
@@ -538,7 +536,7 @@ namespace MapUtility
             }
 
             //Draw canvas
-            g.DrawImageUnscaled((Bitmap)canvas.InternalBitmap, (xi - xStart) * 32, (yi - yStart) * 32);
+            g.DrawImageUnscaled((Bitmap)canvas.InternalBitmap, (xi - xStart) * Global.BlockWidth, (yi - yStart) * Global.BlockHeight);
         }
 
         //Compares this lightmap to another, block by decoded block
@@ -650,7 +648,7 @@ namespace MapUtility
 
         public ImageData<GrayscaleData> CreateTilesImage(int xBlock, int yBlock, int width, int height)
         {
-            return CreateTilesImage(xBlock, yBlock, width, height, new ImageData<GrayscaleData>(width * 32, height * 32));
+            return CreateTilesImage(xBlock, yBlock, width, height, new ImageData<GrayscaleData>(width * Global.BlockWidth, height * Global.BlockHeight));
         }
         private ImageData<GrayscaleData> CreateTilesImage(int xBlock, int yBlock, int width, int height, ImageData<GrayscaleData> canvas)
         {
@@ -668,9 +666,9 @@ namespace MapUtility
                     // never drawn.
                     if (p.X == 0 && p.Y == 0) continue;
 
-                    ImageData<GrayscaleData>.Copy(tilesPic, p.X * 32, p.Y * 32,
-                        canvas, x * 32, y * 32,
-                        32, 32);
+                    ImageData<GrayscaleData>.Copy(tilesPic, p.X * Global.BlockWidth, p.Y * Global.BlockHeight,
+                        canvas, x * Global.BlockWidth, y * Global.BlockHeight,
+                        Global.BlockWidth, Global.BlockHeight);
                 }
 
             return canvas;
@@ -684,10 +682,10 @@ namespace MapUtility
         public void DrawTilesImage(Graphics g, Rectangle bounds, int xStart, int yStart)
         {
             if (tiles == null) return;
-            int xi = (bounds.Left / 32) - 1;
-            int xc = bounds.Right / 32 + 1;
-            int yi = bounds.Top / 32 - 1;
-            int yc = bounds.Bottom / 32 + 1;
+            int xi = (bounds.Left / Global.BlockWidth) - 1;
+            int xc = bounds.Right / Global.BlockWidth + 1;
+            int yi = bounds.Top / Global.BlockHeight - 1;
+            int yc = bounds.Bottom / Global.BlockHeight + 1;
 
             xi += xStart; xc += xStart; yi += yStart; yc += yStart;
 
@@ -704,14 +702,14 @@ namespace MapUtility
 
                     // Each visible tile is copied into its own 32 by 32 image carrying the shared
                     // palette before drawing.
-                    var block = new ImageData<GrayscaleData>(32, 32);
+                    var block = new ImageData<GrayscaleData>(Global.BlockWidth, Global.BlockHeight);
                     block.InternalBitmap.Data.Palette = palette;
 
-                    ImageData<GrayscaleData>.Copy(tilesPic, tiles[y, x].X * 32, tiles[y, x].Y * 32,
+                    ImageData<GrayscaleData>.Copy(tilesPic, tiles[y, x].X * Global.BlockWidth, tiles[y, x].Y * Global.BlockHeight,
                         block, 0, 0,
-                        32, 32);
+                        Global.BlockWidth, Global.BlockHeight);
 
-                    g.DrawImageUnscaled((Bitmap)block.InternalBitmap, (y - xStart) * 32, (x - yStart) * 32, 32, 32);
+                    g.DrawImageUnscaled((Bitmap)block.InternalBitmap, (y - xStart) * Global.BlockWidth, (x - yStart) * Global.BlockHeight, Global.BlockWidth, Global.BlockHeight);
                 }
         }
 

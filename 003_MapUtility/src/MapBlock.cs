@@ -40,7 +40,7 @@ namespace MapUtility
             this.rawData = rawData;
         }
 
-        public MapBlock(UInt16 x, UInt16 y, Lightmap wholeGrid) : base(5, (UInt16)(x * 32), (UInt16)(y * 32))
+        public MapBlock(UInt16 x, UInt16 y, Lightmap wholeGrid) : base(5, (UInt16)(x * Global.BlockWidth), (UInt16)(y * Global.BlockHeight))
         {
             WholeMap = wholeGrid;
             X = x;
