@@ -32,9 +32,9 @@ namespace MapUtility
 		public static void DefaultExtract()
 		{
 			Log.WriteLine("Extracting from command -extract");
-			if (!System.IO.Directory.Exists("exported maps"))
+			if (!System.IO.Directory.Exists(Shared.ExportedMapsDirectory))
 			{
-				System.IO.Directory.CreateDirectory("exported maps");
+				System.IO.Directory.CreateDirectory(Shared.ExportedMapsDirectory);
 				Log.WriteLine("Successfully created exported maps directory.");
 			}
 			else { Log.WriteLine("Did not need to create exported maps directory."); }
@@ -43,7 +43,7 @@ namespace MapUtility
 			// as "file;x;y".
 			int numImages = (Settings.HasFourLightmaps) ? 8 : 4;
 
-			using (var images = new System.IO.StreamWriter("exported maps/images.txt"))
+			using (var images = new System.IO.StreamWriter(Shared.ExportedMapsDirectory + "/" + Global.ImageListingPath))
 			{
 				int x, y;
 				for (x = 0; x < numImages; x++)
@@ -67,7 +67,7 @@ namespace MapUtility
 			// Called for its side effect: it forces adjacent.tbl to load, or fails before any work
 			// is queued.
 			Global.AdjacentTable.ToString();
-			System.IO.Directory.CreateDirectory("exported maps");
+			System.IO.Directory.CreateDirectory(Shared.ExportedMapsDirectory);
 			Log.WriteLine("Extracting images with following parameters: OffsetX={0} OffsetY={1} ImageSizeX={2} ImageSizeY={3} NumImagesX={4} NumImagesY={5}",
 			              offsetX, offsetY, imageSizeX, imageSizeY, numImagesX, numImagesY);
 
@@ -78,21 +78,15 @@ namespace MapUtility
 			Lightmap.Scales = Lightmap.Colorscales.Plain;
 			TaskQueue queue = new TaskQueue();
 
-			int numImagesX_int = numImagesX;
-			int numImagesY_int = numImagesY;
-			int imageSizeX_int = imageSizeX;
-			int imageSizeY_int = imageSizeY;
-			int offsetX_int = offsetX;
-			int offsetY_int = offsetY;
 			int imageX, imageY, preCalcX, preCalcY;
 			Rectangle bounds;
-			for (imageX = 0; imageX < numImagesX_int; imageX++)
+			for (imageX = 0; imageX < numImagesX; imageX++)
 			{
-				for (imageY = 0; imageY < numImagesY_int; imageY++)
+				for (imageY = 0; imageY < numImagesY; imageY++)
 				{
-					preCalcX = offsetX_int + imageX * imageSizeX_int;
-					preCalcY = offsetY_int + imageY * imageSizeY_int;
-					bounds = new Rectangle(preCalcX, preCalcY, imageSizeX_int, imageSizeY_int);
+					preCalcX = offsetX + imageX * imageSizeX;
+					preCalcY = offsetY + imageY * imageSizeY;
+					bounds = new Rectangle(preCalcX, preCalcY, imageSizeX, imageSizeY);
 					// Images that start outside lightmap1 are dropped, and those that overhang are
 					// clipped to its edge.
 					if (bounds.X < Settings.Lm1Width && bounds.Y < Settings.Lm1Height)
@@ -140,9 +134,9 @@ namespace MapUtility
 			Log.WriteLine(s);
 
 			var grayscaleGenerated = map.GetTrueColoredGrayscaleLayer(bounds.X, bounds.Y, bounds.Width, bounds.Height);
-			var grayscaleImage = ((CoreLib.Graphics.ImageData<RgbData>)grayscaleGenerated).ConvertToGrayscale();
+			var grayscaleImage = grayscaleGenerated.ConvertToGrayscale();
 			var grayscaleData = (System.Drawing.Bitmap)grayscaleImage.InternalBitmap;
-			var path = String.Format("{2}/map_{0}_{1}.colorscales.png", bounds.X.ToString(), bounds.Y.ToString(), "exported maps");
+			var path = String.Format("{2}/map_{0}_{1}.colorscales.png", bounds.X.ToString(), bounds.Y.ToString(), Shared.ExportedMapsDirectory);
 			// Retries the save until it succeeds, with no limit. A persistent failure such as a
 			// locked file spins forever and logs each attempt.
 			while (true)
@@ -172,7 +166,7 @@ namespace MapUtility
 			{
 				while (true)
 				{
-					try { borders.InternalBitmap.Data.Save(String.Format("{2}/map_{0}_{1}.borders.png", bounds.X, bounds.Y, "exported maps"), System.Drawing.Imaging.ImageFormat.Png); }
+					try { borders.InternalBitmap.Data.Save(String.Format("{2}/map_{0}_{1}.borders.png", bounds.X, bounds.Y, Shared.ExportedMapsDirectory), System.Drawing.Imaging.ImageFormat.Png); }
 					catch (Exception ex)
 					{
 						Log.WriteException(ex);
@@ -209,7 +203,7 @@ namespace MapUtility
 
 				while (true)
 				{
-					try { tileImage.InternalBitmap.Data.Save(String.Format("{2}/map_{0}_{1}.tiles.png", bounds.X, bounds.Y, "exported maps"), System.Drawing.Imaging.ImageFormat.Png); }
+					try { tileImage.InternalBitmap.Data.Save(String.Format("{2}/map_{0}_{1}.tiles.png", bounds.X, bounds.Y, Shared.ExportedMapsDirectory), System.Drawing.Imaging.ImageFormat.Png); }
 					catch (Exception ex)
 					{
 						Log.WriteException(ex);
@@ -232,7 +226,7 @@ namespace MapUtility
 
 			while (true)
 			{
-				try { mapOwnershipColored.Save(String.Format("{2}/map_{0}_{1}.ProvID.png", bounds.X, bounds.Y, "exported maps"), System.Drawing.Imaging.ImageFormat.Png); }
+				try { mapOwnershipColored.Save(String.Format("{2}/map_{0}_{1}.ProvID.png", bounds.X, bounds.Y, Shared.ExportedMapsDirectory), System.Drawing.Imaging.ImageFormat.Png); }
 				catch (Exception ex)
 				{
 					Log.WriteException(ex);

@@ -23,7 +23,7 @@ namespace MapUtility
 			// RootPath must be set before Global's colour tables or AdjacentTable are first read,
 			// since they depend on it.
 			Global.RootPath = Settings.GamePath + "/map";
-			Console.Title = "MapExtractor v" + AssemblyEx.GetVersion();
+			Console.Title = Shared.ProductName + " v" + AssemblyEx.GetVersion();
 
 			if (args.Length != 0)
 			{
@@ -49,7 +49,7 @@ namespace MapUtility
 					// Matches any argument that begins with "-help", regardless of case.
 					if (arg.Length >= 5 && arg.Substring(0, 5).ToLower() == "-help")
 					{
-						Console.WriteLine("MapExtractor v" + AssemblyEx.GetVersion());
+						Console.WriteLine(Shared.ProductName + " v" + AssemblyEx.GetVersion());
 						Console.WriteLine();
 						Console.Write(
 @"
