@@ -13,10 +13,10 @@ namespace MapUtility
     {
         private List<AdjacentProvinceInfo> Provinces = new List<AdjacentProvinceInfo>(3000);
 
-        public AdjacentTable(string str)
+        public AdjacentTable(string path)
         {
             var bytesPerProv = new List<int>(3000);
-            using (var reader = new ByteReader(str, true))
+            using (var reader = new ByteReader(path, true))
             {
                 int previous = 0;
                 int current;
@@ -33,17 +33,17 @@ namespace MapUtility
                 // offset only closes the final range and creates no province.
                 for (int i = 0; i < bytesPerProv.Count - 1; i++)
                 {
-                    int num = 0;
+                    int entriesRead = 0;
                     int numEntries = bytesPerProv[i + 1] - bytesPerProv[i];
                     Provinces.Add(new AdjacentProvinceInfo(i));
 
-                    while (num < numEntries)
+                    while (entriesRead < numEntries)
                     {
                         // Each entry is 12 bytes; only the first 4 are used, truncated to 16 bits,
                         // and the other 8 are skipped.
                         ushort connection = (ushort)reader.ReadInt32();
                         reader.Position += 8;
-                        num += 1;
+                        entriesRead += 1;
                         Provinces[i].AddConnection(connection);
                     }
                     // Sorting is required because decoded blocks address neighbours by index into

@@ -34,16 +34,16 @@ namespace MapUtility
 					for (ushort i = 0; i < 4000; i++)
 					{
 						// scatter the id bits into three 4 bit color channels
-						int lm = (i & 0x200) >> 1 | (i & 0x40) << 3 | (i & 0x8) << 7 | (i & 0x1) << 11
+						int argb = (i & 0x200) >> 1 | (i & 0x40) << 3 | (i & 0x8) << 7 | (i & 0x1) << 11
 							| (i & 0x400) >> 6 | (i & 128) >> 2 | (i & 0x10) << 2 | (i & 0x2) << 6
 							| (i & 0x800) >> 11 | (i & 256) >> 7 | (i & 32) >> 3 | (i & 4) << 1;
 
 						// Moves each 4-bit group into the high nibble of its colour channel, so
 						// every channel value is a multiple of 16.
-						lm = (lm & 0x0F00) << 12 | (lm & 0x00F0) << 8 | (lm & 0x000F) << 4;
-						lm |= unchecked((int)0xFF000000);
+						argb = (argb & 0x0F00) << 12 | (argb & 0x00F0) << 8 | (argb & 0x000F) << 4;
+						argb |= unchecked((int)0xFF000000);
 
-						System.Drawing.Color c = System.Drawing.Color.FromArgb(lm);
+						System.Drawing.Color c = System.Drawing.Color.FromArgb(argb);
 
 						this.AddValue(new RgbData(c.R, c.G, c.B), i);
 					}

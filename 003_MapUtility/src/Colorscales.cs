@@ -209,32 +209,31 @@ namespace MapUtility
 
                 byte index;
                 string[] split;
-                byte temp2;
+                byte field;
 
                 for (index = 0; index < 4; index++)
                 {
-                    byte tempid = index;
-                    string identifier;
-                    switch (tempid)
+                    string line;
+                    switch (index)
                     {
-                        default: identifier = line1; break;
-                        case 1: identifier = line2; break;
-                        case 2: identifier = line3; break;
-                        case 3: identifier = line4; break;
+                        default: line = line1; break;
+                        case 1: line = line2; break;
+                        case 2: line = line3; break;
+                        case 3: line = line4; break;
                     }
-                    split = identifier.Split(';');
-                    for (temp2 = 0; temp2 < 4; temp2++)
-                    { colors[index, temp2] = byte.Parse(split[temp2]); }
+                    split = line.Split(';');
+                    for (field = 0; field < 4; field++)
+                    { colors[index, field] = byte.Parse(split[field]); }
                     // Each stop is written at its own index, so the stops themselves are exact
                     // even where no interpolation runs.
                     this.scales[colors[index, 3]] = new RgbData(colors[index, 0], colors[index, 1], colors[index, 2]);
                 }
 
-                int i2, lowId, highId;
-                for (i2 = 0; i2 < 3; i2++)
+                int stop, lowId, highId;
+                for (stop = 0; stop < 3; stop++)
                 {
-                    lowId = colors[i2, 3];
-                    highId = colors[i2 + 1, 3];
+                    lowId = colors[stop, 3];
+                    highId = colors[stop + 1, 3];
                     // Adjacent stops with the same index have nothing between them to fill, and
                     // they also skip the end-padding below.
                     if ((highId - lowId) != 0)
@@ -244,15 +243,15 @@ namespace MapUtility
                         var bs = new Stack<byte>(highId - lowId);
                         byte lowerColor;
                         float addPerRow;
-                        int i4, intAdd;
+                        int channel, intAdd;
                         float floatAdd;
-                        for (i4 = 0; i4 < 3; i4++)
+                        for (channel = 0; channel < 3; channel++)
                         {
-                            lowerColor = colors[i2, i4];
+                            lowerColor = colors[stop, channel];
                             // Step per index, as a float. For example, with red going from 0 at
                             // index 0 to 100 at index 4, the step is 25, so indexes 1 to 3 get 25,
                             // 50 and 75.
-                            addPerRow = (float)(colors[i2 + 1, i4] - colors[i2, i4]) / (highId - lowId);
+                            addPerRow = (float)(colors[stop + 1, channel] - colors[stop, channel]) / (highId - lowId);
                             intAdd = 0;
                             // Only fills strictly between the stops. Both ends are already set by
                             // the stop loop above.
@@ -262,7 +261,7 @@ namespace MapUtility
                                 // The cast to byte truncates, so a falling ramp rounds down rather
                                 // than to the nearest value.
                                 floatAdd = (lowerColor + intAdd * addPerRow);
-                                switch (i4)
+                                switch (channel)
                                 {
                                     case 0: rs.Push((byte)floatAdd); break;
                                     case 1: gs.Push((byte)floatAdd); break;

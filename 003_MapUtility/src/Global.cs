@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using CoreLib.Io;
 using CoreLib.Graphics;
-using IndexedColor = System.Drawing.Color;
 
 namespace MapUtility
 {
@@ -46,7 +45,7 @@ namespace MapUtility
 	public class IdToColor
 	{
 		public const string IdMapPath = "ids.csv";
-		System.Collections.Generic.List<RgbData> provinceColors = new System.Collections.Generic.List<RgbData>(3000);
+		List<RgbData> provinceColors = new List<RgbData>(3000);
 
 		public IdToColor(string path)
 		{
@@ -88,7 +87,7 @@ namespace MapUtility
 					c = (c & 3840) << 12 | (c & 240) << 8 | (c & 15) << 4;
 					// Sets alpha to 255.
 					c |= -16777216;
-					this.provinceColors.Add((RgbData)IndexedColor.FromArgb(c));
+					this.provinceColors.Add((RgbData)System.Drawing.Color.FromArgb(c));
 				}
 			}
 		}

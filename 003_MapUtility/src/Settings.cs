@@ -136,11 +136,11 @@ namespace MapUtility
 				}
 
 				// and last the id (pixel owners) are old way or new way
-				string idsAreOldWayString = Settings.GetValue(Settings.IdsAreNewWayKey);
+				string idsAreNewWayString = Settings.GetValue(Settings.IdsAreNewWayKey);
 
 				// Only the exact lowercase "false" turns the old way on; a missing key or any
 				// other text means the new way.
-				if (idsAreOldWayString == "false")
+				if (idsAreNewWayString == "false")
 				{
 					IdsAreNewWay = false;
 				}
