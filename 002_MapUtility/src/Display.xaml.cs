@@ -42,7 +42,7 @@ namespace MapUtility {
             set {
                 if (useColorscales != value) {
                     useColorscales = value;
-                    OnPropertyChanged("useColorscales");
+                    OnPropertyChanged("UseColorscales");
                 }
             }
         }
@@ -52,7 +52,7 @@ namespace MapUtility {
             set {
                 if (showTiles != value) {
                     showTiles = value;
-                    OnPropertyChanged("showTiles");
+                    OnPropertyChanged("ShowTiles");
                 }
             }
         }
@@ -145,9 +145,9 @@ namespace MapUtility {
 
             lblLocation.Text = string.Format("({0}, {1})", x.ToString(), y.ToString());
             // Blocks are 32 pixels square, so pixel (70, 10) falls in block (2, 0).
-            lblBlkLoc.Text = string.Format("({0}, {1})", (x / 32).ToString(), (y / 32).ToString());
+            lblBlkLoc.Text = string.Format("({0}, {1})", (x / Global.BlockWidth).ToString(), (y / Global.BlockHeight).ToString());
 
-            MapBlock block = light[x / 32, y / 32];
+            MapBlock block = light[x / Global.BlockWidth, y / Global.BlockHeight];
             // The block must be decompressed before it can be queried, and DiscardData at the end
             // frees that data again on every mouse move.
             block.EnsureDecompressed();
@@ -190,7 +190,7 @@ namespace MapUtility {
 
             light.LoadTileData();
             // The scroll area is the map size in blocks times 32 pixels.
-            canvas.AutoScrollMinSize = new Size(light.Width * 32, light.Height * 32);
+            canvas.AutoScrollMinSize = new Size(light.Width * Global.BlockWidth, light.Height * Global.BlockHeight);
             canvas.Refresh();
         }
 
@@ -281,10 +281,10 @@ namespace MapUtility {
             if (chkShowGrid.IsChecked.Value) {
                 // One extra block is added on each side so that lines at partially visible edges
                 // still draw. The range is then clamped to the map.
-                int firstBlockCol = bounds.Left / 32 - 1;
-                int lastBlockCol = bounds.Right / 32 + 1;
-                int firstBlockRow = bounds.Top / 32 - 1;
-                int lastBlockRow = bounds.Bottom / 32 + 1;
+                int firstBlockCol = bounds.Left / Global.BlockWidth - 1;
+                int lastBlockCol = bounds.Right / Global.BlockWidth + 1;
+                int firstBlockRow = bounds.Top / Global.BlockHeight - 1;
+                int lastBlockRow = bounds.Bottom / Global.BlockHeight + 1;
 
                 if (firstBlockCol < 0) firstBlockCol = 0;
                 if (lastBlockCol > light.Width) lastBlockCol = light.Width;
@@ -292,21 +292,21 @@ namespace MapUtility {
                 if (lastBlockRow > light.Height) lastBlockRow = light.Height;
 
                 for (int i = firstBlockCol; i < lastBlockCol; i++) {
-                    g.DrawLine(LinePen, i * 32, firstBlockRow * 32, i * 32, lastBlockRow * 32);
+                    g.DrawLine(LinePen, i * Global.BlockWidth, firstBlockRow * Global.BlockHeight, i * Global.BlockWidth, lastBlockRow * Global.BlockHeight);
                 }
                 for (int i = firstBlockRow; i < lastBlockRow; i++) {
-                    g.DrawLine(LinePen, firstBlockCol * 32, i * 32, lastBlockCol * 32, i * 32);
+                    g.DrawLine(LinePen, firstBlockCol * Global.BlockWidth, i * Global.BlockHeight, lastBlockCol * Global.BlockWidth, i * Global.BlockHeight);
                 }
 
 
                 for (int i = firstBlockCol; i < lastBlockCol; i++) {
-                    g.DrawString(i.ToString(), font, ColorBrush, i * 32, 0);
+                    g.DrawString(i.ToString(), font, ColorBrush, i * Global.BlockWidth, 0);
                 }
                 // The first row label is drawn at y=16 so it does not overlap the column labels
                 // along y=0.
                 g.DrawString(firstBlockRow.ToString(), font, ColorBrush, 0, 16);
                 for (int i = firstBlockRow + 1; i < lastBlockRow; i++) {
-                    g.DrawString(i.ToString(), font, ColorBrush, 0, i * 32);
+                    g.DrawString(i.ToString(), font, ColorBrush, 0, i * Global.BlockHeight);
                 }
             }
         }
