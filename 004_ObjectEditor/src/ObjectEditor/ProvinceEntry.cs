@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using ViewableObjectCollection = ObjectEditor.ViewableObjects;
 
 namespace ObjectEditor
 {
@@ -22,7 +21,7 @@ namespace ObjectEditor
 
             ID = int.Parse(values[0]);
 
-            foreach (var obj in ViewableObjectCollection.Instance)
+            foreach (var obj in ViewableObjects.Instance)
             {
                 var instance = new ViewableInstance(obj);
                 Add(instance);
@@ -38,13 +37,13 @@ namespace ObjectEditor
 
                 // A raw name found in provNames is replaced by its mapped name, otherwise the raw
                 // value is used. With no configured objects, Name stays null.
-                if (!provNames.ContainsKey(values[ViewableObjectCollection.Instance.ProvinceNameColumn]))
+                if (!provNames.ContainsKey(values[ViewableObjects.Instance.ProvinceNameColumn]))
                 {
-                    Name = values[ViewableObjectCollection.Instance.ProvinceNameColumn];
+                    Name = values[ViewableObjects.Instance.ProvinceNameColumn];
                 }
                 else
                 {
-                    Name = provNames[values[ViewableObjectCollection.Instance.ProvinceNameColumn]];
+                    Name = provNames[values[ViewableObjects.Instance.ProvinceNameColumn]];
                 }
 
                 if (obj.IndexColumn != null)

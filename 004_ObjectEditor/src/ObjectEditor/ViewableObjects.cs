@@ -5,7 +5,7 @@ namespace ObjectEditor
 {
     public sealed class ViewableObjects : System.Collections.ObjectModel.ObservableCollection<ViewableObject>
     {
-        #region Varriables
+        #region Variables
         /// <summary>
         /// Relative path, resolved against the current working directory.
         /// </summary>
@@ -13,18 +13,18 @@ namespace ObjectEditor
 
         private static ViewableObjects instance;
 
-        private int PNC;
+        private int provinceNameColumn;
         #endregion
         #region Properties
         public int ProvinceNameColumn
         {
-            get { return PNC; }
+            get { return provinceNameColumn; }
 
-            private set { PNC = value; }
+            private set { provinceNameColumn = value; }
         }
         #endregion
         //---------------------Constructor----------------------
-        #region Singeltron
+        #region Singleton
         private ViewableObjects()
         {
             if (!System.IO.File.Exists(ObjectsPath))
@@ -35,13 +35,12 @@ namespace ObjectEditor
                 System.Diagnostics.Process.GetCurrentProcess().Kill();
             }
 
-            var Reader = new CoreLib.Compiliation.Dorrarix.DorrarixReader(System.IO.File.ReadAllText(ObjectsPath));
-            var values = Reader.GetBranches("object").ToArray();
+            var reader = new CoreLib.Compiliation.Dorrarix.DorrarixReader(System.IO.File.ReadAllText(ObjectsPath));
+            var values = reader.GetBranches("object").ToArray();
 
-            string _PNC = Reader.GetLeafValue("ProvinceNameColumn");
             // Int32.Parse throws when the value is not a whole number, so a malformed objects.txt
             // fails construction.
-            this.ProvinceNameColumn = System.Int32.Parse(_PNC);
+            this.ProvinceNameColumn = System.Int32.Parse(reader.GetLeafValue("ProvinceNameColumn"));
             
             for(int i = 0; i < values.Length; i++)
             {

@@ -341,10 +341,10 @@ namespace ObjectEditor
 			// Bounding boxes are in pixels and blocks are 32 pixels, so a box from 70 to 130
 			// covers blocks 2 to 4, then widened by one block on each side.
 			var bounds = boundBox[this.CurrentProvince.ID];
-			int left = bounds.X / 32;
-			int top = bounds.Y / 32;
-			int right = bounds.Right / 32;
-			int bottom = bounds.Bottom / 32;
+			int left = bounds.X / Global.BlockWidth;
+			int top = bounds.Y / Global.BlockHeight;
+			int right = bounds.Right / Global.BlockWidth;
+			int bottom = bounds.Bottom / Global.BlockHeight;
 
 			left--;
 			top--;
@@ -359,14 +359,14 @@ namespace ObjectEditor
 				top = 0;
 
 			if (right > large.Width)
-				right = (int)large.Width;
+				right = large.Width;
 			if (bottom > large.Height)
-				bottom = (int)large.Height;
+				bottom = large.Height;
 
 			secondaryBlockBounds = Rectangle.FromLTRB(left, top, right, bottom);
 			// The same range in pixels, which is the origin that every object position in the
 			// secondary view is measured from.
-			secondaryBounds = Rectangle.FromLTRB(left * 32, top * 32, right * 32, bottom * 32);
+			secondaryBounds = Rectangle.FromLTRB(left * Global.BlockWidth, top * Global.BlockHeight, right * Global.BlockWidth, bottom * Global.BlockHeight);
 			secondaryCanvas.Refresh();
 		}
 
@@ -382,12 +382,12 @@ namespace ObjectEditor
 				realY.ToString());
 
 			lblBlkLoc.Text = string.Format("({0}, {1})",
-				(realX / 32).ToString(),
-				(realY / 32).ToString());
+				(realX / Global.BlockWidth).ToString(),
+				(realY / Global.BlockHeight).ToString());
 
 			// Blocks are decompressed only for this lookup and discarded again at the end, keeping
 			// memory low while the mouse moves.
-			var block = map[realX / 32, realY / 32];
+			var block = map[realX / Global.BlockWidth, realY / Global.BlockHeight];
 			block.EnsureDecompressed();
 
 			var leaf = block.FindCoordinates(realX, realY);
@@ -599,7 +599,7 @@ namespace ObjectEditor
 				small = new Lightmap(option, Settings.GamePath + "/map");
 
 			var previousScrollValue = canvas.AutoScrollMinSize;
-			canvas.AutoScrollMinSize = new Size(small.Width * 32, small.Height * 32);
+			canvas.AutoScrollMinSize = new Size(small.Width * Global.BlockWidth, small.Height * Global.BlockHeight);
 
 			// A width of zero means this is the first load, so there is no earlier scroll position
 			// to carry over.
