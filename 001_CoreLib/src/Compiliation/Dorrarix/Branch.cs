@@ -281,17 +281,17 @@ namespace CoreLib.Compiliation.Dorrarix {
     public static Branch MakeBranch(TokenizedReader reader) {
       var tokens = reader.GetNext(4);
 
-      if (tokens[0].Type == 20 &&
-        tokens[1].Type == 30 &&
-        tokens[2].Type == 31 &&
-        tokens[3].Type == 31) {
+      if (tokens[0].Type == CommonTokenTypes.String &&
+        tokens[1].Type == CommonTokenTypes.EqualsSign &&
+        tokens[2].Type == CommonTokenTypes.OpenBracket &&
+        tokens[3].Type == CommonTokenTypes.OpenBracket) {
         // Sneaky root branch
 
         var branch = new Branch(tokens[0].ShortRepresentation);
 
         reader.AdvanceNext(4);
 
-        while (reader.ThisOrNextUseful().Type != 32) {
+        while (reader.ThisOrNextUseful().Type != CommonTokenTypes.CloseBracket) {
           if (NextIsBranch(reader)) {
             branch.Branches.Add(MakeBranch(reader));
           } else if (Leaf.NextIsLeaf(reader)) {
@@ -313,7 +313,7 @@ namespace CoreLib.Compiliation.Dorrarix {
 
         var branch = new Branch(varToken.ShortRepresentation);
 
-        while (reader.ThisOrNextUseful().Type != 32) {
+        while (reader.ThisOrNextUseful().Type != CommonTokenTypes.CloseBracket) {
           if (NextIsBranch(reader)) {
             branch.Branches.Add(MakeBranch(reader));
           } else if (Leaf.NextIsLeaf(reader)) {
@@ -342,10 +342,10 @@ namespace CoreLib.Compiliation.Dorrarix {
 
       if (tokens == null) {
         return false;
-      } else if (tokens[0].Type == 20 &&
-        tokens[1].Type == 30 &&
-        tokens[2].Type == 31 &&
-        tokens[3].Type == 31) {
+      } else if (tokens[0].Type == CommonTokenTypes.String &&
+        tokens[1].Type == CommonTokenTypes.EqualsSign &&
+        tokens[2].Type == CommonTokenTypes.OpenBracket &&
+        tokens[3].Type == CommonTokenTypes.OpenBracket) {
         // Sneaky root branch
 
         return true;
@@ -354,17 +354,17 @@ namespace CoreLib.Compiliation.Dorrarix {
       var varToken = tokens[0];
       var assignToken = tokens[1];
       var openBranchToken = tokens[2];
-      var token3 = tokens[3];
-      var token4 = tokens[4];
+      var firstInside = tokens[3];
+      var secondInside = tokens[4];
 
-      if (varToken == null || assignToken == null || openBranchToken == null || token3 == null || token4 == null) {
+      if (varToken == null || assignToken == null || openBranchToken == null || firstInside == null || secondInside == null) {
         return false;
-      } else if (varToken.Type != 20 || assignToken.Type != 30 || openBranchToken.Type != 31) {
+      } else if (varToken.Type != CommonTokenTypes.String || assignToken.Type != CommonTokenTypes.EqualsSign || openBranchToken.Type != CommonTokenTypes.OpenBracket) {
         return false;
-      } else if (token3.Type == 32) {
+      } else if (firstInside.Type == CommonTokenTypes.CloseBracket) {
         // aaa = {}, empty branch
         return true;
-      } else if (token3.Type == 20 && token4.Type == 30) {
+      } else if (firstInside.Type == CommonTokenTypes.String && secondInside.Type == CommonTokenTypes.EqualsSign) {
         return true;
       } else {
         return false;
