@@ -14,9 +14,9 @@ namespace CoreLib
             where ENUM : struct where ATTR : Attribute
         {
             var info = typeof (ENUM).GetField(item.ToString());
-            var mana = (ATTR)Attribute.GetCustomAttribute(info, typeof (ATTR));
+            var attribute = (ATTR)Attribute.GetCustomAttribute(info, typeof (ATTR));
            
-            return mana;
+            return attribute;
         }
 
         /// <summary>

@@ -6,12 +6,12 @@ namespace CoreLib
 {
     public class NumberToPowerConverter : IValueConverter
     {
-        private int _BaseValue;
+        private int baseValue;
 
         public int BaseValue
         {
-            get { return _BaseValue; }
-            set { _BaseValue = value; }
+            get { return baseValue; }
+            set { baseValue = value; }
         }
 
         /// <summary>

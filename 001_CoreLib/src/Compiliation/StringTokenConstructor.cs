@@ -188,11 +188,11 @@ namespace CoreLib.Compiliation
             // tokenDefinitions is enumerated twice, once for the count and once for the entries,
             // so a lazy sequence runs twice.
             Data["Token definitions"] = "Count: " + tokenDefinitions.Count();
-            int num1 = 0;
+            int index = 0;
             foreach (var item in tokenDefinitions)
             {
-                Data["Token definition " + num1] = item.ToString();
-                num1++;
+                Data["Token definition " + index] = item.ToString();
+                index++;
             }
             this.AddTokenList(previousTokens);
         }
@@ -211,13 +211,13 @@ namespace CoreLib.Compiliation
         {
             var data = exception.Data;
             data["Current Token List"] = "Count: " + tokens.Count();
-            int num1 = 0;
+            int index = 0;
             foreach (var item in tokens)
             {
                 // Keys are "Token n " and "Token n Type", numbered from zero in enumeration order,
                 // and later calls overwrite earlier entries with the same keys.
-                string key = "Token " + num1 + " ";
-                num1++;
+                string key = "Token " + index + " ";
+                index++;
                 data[key] = item.StringRepresentation;
                 data[key + "Type"] = item.Type;
             }

@@ -138,9 +138,9 @@ namespace CoreLib.Numeric
                         // An even count averages the two middle values. For {1, 2, 3, 4}: i = 2,
                         // so (2 + 3) / 2 = 2.5.
                         int i = data.Length / 2;
-                        double num1 = data[i - 1];
-                        double num2 = data[i];
-                        median = (num1 + num2) / 2;
+                        double lowerMiddle = data[i - 1];
+                        double upperMiddle = data[i];
+                        median = (lowerMiddle + upperMiddle) / 2;
                     }
                     else
                     {

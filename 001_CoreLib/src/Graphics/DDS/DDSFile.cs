@@ -9,7 +9,7 @@ namespace CoreLib.Graphics.DDS
         /// The bytes "DDS " read as a little-endian Int32. A file written big-endian or with a
         /// different magic will not match.
         /// </summary>
-        public const int DSSMagicNumber = 0x20534444;
+        public const int DDSMagicNumber = 0x20534444;
         public const string FileFormatName = "DirectDraw Surface (DDS) File";
         private const int HeaderStructSize = 124;
         private const int PixelFormatStructSize = 32;
@@ -68,7 +68,7 @@ namespace CoreLib.Graphics.DDS
                 if(headerStructSize != DDSFile.HeaderStructSize)
                     throw new CoreLib.Io.InvalidFileFormatException(FileFormatName, path, HeaderStructSize + " at offset 4", headerStructSize.ToString());
 
-                if(magicNum == DDSFile.DSSMagicNumber)
+                if(magicNum == DDSFile.DDSMagicNumber)
                 {
                     ContinueReadDXFile(file, reader);
                 }
