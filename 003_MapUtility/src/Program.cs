@@ -85,7 +85,7 @@ Same as -extract(0,0,72,72,13,5), but also creates a default images.txt.
 						string s = arg;
 						// Drops "-extract", leaving "(a,b,c,d,e,f)".
 						s = s.Substring(8);
-						s = FastString.ChangeTrim(s, '(', ')');
+						s = s.Trim('(', ')');
 						// Exactly six integers are needed. Missing or non-numeric values throw
 						// here.
 						var splitted = s.Split(',');

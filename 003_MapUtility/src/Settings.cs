@@ -64,8 +64,8 @@ namespace MapUtility
 
 					if (split.Length == 2)
 					{
-						split[0] = split[0].ChangeTrim();
-						split[1] = split[1].ChangeTrim();
+						split[0] = split[0].Trim();
+						split[1] = split[1].Trim();
 
 						// Add throws on a duplicate key, so a key that appears twice in
 						// settings.txt stops the static constructor.

@@ -271,7 +271,7 @@ namespace CoreLib.Io
             if (TryReadAllLines(path, encoding, out lines) != FileError.Success)
                 throw new IOException(currentError + ": " + path);
 
-            lines = lines.ConvertAll(s => s.ChangeTrim());
+            lines = lines.ConvertAll(s => s.Trim());
 
             // Stepping i back after RemoveAt keeps the next element from being skipped. For ["",
             // "", "a"], both empty lines are removed.
