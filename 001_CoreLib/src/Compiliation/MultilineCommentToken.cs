@@ -26,7 +26,7 @@ namespace CoreLib.Compiliation
 
         public int Type
         {
-            get { return (int)CommonTokenTypes.Comment; }
+            get { return CommonTokenTypes.Comment; }
         }
 
         public bool IsImportant

@@ -24,7 +24,7 @@ namespace CoreLib.Compiliation
 
         public int Type
         {
-            get { return (int)CommonTokenTypes.Whitespace; }
+            get { return CommonTokenTypes.Whitespace; }
         }
 
         /// <summary>

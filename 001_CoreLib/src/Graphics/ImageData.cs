@@ -25,7 +25,7 @@ namespace CoreLib.Graphics
         #endregion
 
         bool disposed;
-        protected GCHandle Bitmaphandle;
+        protected GCHandle BitmapHandle;
         protected IntPtr BitmapPointer;
         #region LoadPicture
 
@@ -85,9 +85,9 @@ namespace CoreLib.Graphics
                 {
                     InternalBitmap.Data.Dispose();
                 }
-                if (Bitmaphandle.IsAllocated)
+                if (BitmapHandle.IsAllocated)
                 {
-                    Bitmaphandle.Free();
+                    BitmapHandle.Free();
                 }
             }
             GC.SuppressFinalize(this);

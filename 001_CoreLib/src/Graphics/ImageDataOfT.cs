@@ -175,8 +175,8 @@ namespace CoreLib.Graphics
 
             // The view shares the array, so it stays pinned until Dispose. The offset passed is an
             // element index into the T array.
-            if (!Bitmaphandle.IsAllocated)
-                Bitmaphandle = GCHandle.Alloc(data, GCHandleType.Pinned);
+            if (!BitmapHandle.IsAllocated)
+                BitmapHandle = GCHandle.Alloc(data, GCHandleType.Pinned);
             var ptr = Marshal.UnsafeAddrOfPinnedArrayElement(data, Width * y + x);
             PixelFormat format;
 
@@ -211,8 +211,8 @@ namespace CoreLib.Graphics
         {
             // Pinning keeps the array from moving while the bitmap or a view uses its address;
             // Dispose frees it.
-            if (!Bitmaphandle.IsAllocated)
-                Bitmaphandle = GCHandle.Alloc(data, GCHandleType.Pinned);
+            if (!BitmapHandle.IsAllocated)
+                BitmapHandle = GCHandle.Alloc(data, GCHandleType.Pinned);
             BitmapPointer = Marshal.UnsafeAddrOfPinnedArrayElement(data, 0);
             // libgdiplus misreads a 24bpp bitmap over caller memory, and GDI+ takes caller memory
             // only with rows of a multiple of four bytes, so such bitmaps get their own memory and

@@ -17,11 +17,11 @@ namespace CoreLib.Io
         }
 
         #region Properties
-        ProfileChangeType ichangeType;
+        ProfileChangeType changeType;
         public ProfileChangeType ChangeType
         {
-            get { return ichangeType; }
-            private set { ichangeType = value; }
+            get { return changeType; }
+            private set { changeType = value; }
         }
 
         string section;

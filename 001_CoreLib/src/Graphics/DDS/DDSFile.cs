@@ -230,7 +230,7 @@ namespace CoreLib.Graphics.DDS
         /// </summary>
         private static RgbData Read16BitColor(CoreLib.Io.IStreamReader reader)
         {
-            short theColor = (short)reader.ReadInt16();
+            short theColor = reader.ReadInt16();
 
             int b = theColor & 0x1F;
             int g = (theColor >> 5) & 0x3F;
@@ -263,8 +263,8 @@ namespace CoreLib.Graphics.DDS
         private static void DXT5Transparency(ImageData<ArgbData> image, CoreLib.Io.IStreamReader reader, int xStart, int yStart)
         {
             byte[] alphas = new byte[8];
-            alphas[0] = (byte)reader.ReadByte();
-            alphas[1] = (byte)reader.ReadByte();
+            alphas[0] = reader.ReadByte();
+            alphas[1] = reader.ReadByte();
 
             // With alphas[0] > alphas[1] there are six interpolated steps. For 200 and 60, the
             // first is (6*200+60+3)/7 = 180. Otherwise there are four steps plus fixed 0 and 255.
@@ -282,8 +282,8 @@ namespace CoreLib.Graphics.DDS
                 {
                     alphas[1 + j] = (byte)(((5 - j) * alphas[0] + j * alphas[1] + 2) / 5);
                 }
-                alphas[6] = (byte)0;
-                alphas[7] = (byte)0xFF;
+                alphas[6] = 0;
+                alphas[7] = 0xFF;
             }
 
             // The 48 index bits are assembled from a UInt32 and a UInt16 in a long, so shifting by

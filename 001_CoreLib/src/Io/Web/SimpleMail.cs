@@ -33,7 +33,7 @@ namespace CoreLib.Io.Web
             /// <summary>
             /// Separator used between several recipient addresses in one field.
             /// </summary>
-            private const string strAddressSeperator = ";";
+            private const string strAddressSeparator = ";";
             private const int maxRetries = 5;
             private const bool debug = false;
             private const bool plainTextOnly = false;
