@@ -40,7 +40,7 @@ namespace CoreLib.Compiliation {
       get { return "#" + Comment; }
     }
 
-    public int Type { get { return 11; } }
+    public int Type { get { return CommonTokenTypes.Comment; } }
     public bool IsImportant { get { return false; } }
     public string ShortRepresentation {
       get { return Comment; }

@@ -68,7 +68,7 @@ namespace CoreLib.Compiliation
         /// Type codes 20 and 22 identify these tokens in error data written by AddTokenList.
         /// </summary>
         public int Type
-        { get { return 20; } }
+        { get { return CommonTokenTypes.String; } }
 
         public bool IsImportant { get { return true; } }
 
@@ -136,7 +136,7 @@ namespace CoreLib.Compiliation
         public string StringRepresentation { get { return "'"+innerData+"'"; } }
 
         public int Type
-        { get { return 22; } }
+        { get { return CommonTokenTypes.SingleQuotedString; } }
 
         public bool IsImportant { get { return true; } }
 
