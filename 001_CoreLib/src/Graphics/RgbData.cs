@@ -176,10 +176,10 @@ namespace CoreLib.Graphics
         /// </summary>
         public static RgbData Read(IStreamReader stream)
         {
-            byte b1 = stream.ReadByte();
-            byte b2 = stream.ReadByte();
-            byte b3 = stream.ReadByte();
-            return new RgbData(b3, b2, b1);
+            byte blue = stream.ReadByte();
+            byte green = stream.ReadByte();
+            byte red = stream.ReadByte();
+            return new RgbData(red, green, blue);
         }
 
         /// <summary>

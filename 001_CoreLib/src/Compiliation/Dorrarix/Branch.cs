@@ -454,7 +454,7 @@ namespace CoreLib.Compiliation.Dorrarix {
 
     #endregion
 
-    #region IEnumberable
+    #region IEnumerable
 
     public IEnumerator<Branch> GetEnumerator() {
       return Branches.GetEnumerator();

@@ -8,7 +8,7 @@ namespace CoreLib.Compiliation.Evoriend
 	/// </summary>
 	public abstract class CellBase
 	{
-		#region Properites
+		#region Properties
 
 		/// <summary>
 		/// Gets the type of the cell.

@@ -46,7 +46,7 @@ namespace CoreLib.Compiliation.XHTML
         }
         #endregion Construction
         #region Child Management
-        #region Indexors
+        #region Indexers
         /// <summary>
         /// Returns the first child with this key, or null when none matches.
         /// </summary>
