@@ -209,25 +209,31 @@ namespace CoreLib.Graphics
 
         protected override System.Drawing.Bitmap LoadPicture()
         {
-            // Pinning keeps the array from moving while the bitmap or a view uses its address;
-            // Dispose frees it.
-            if (!BitmapHandle.IsAllocated)
-                BitmapHandle = GCHandle.Alloc(data, GCHandleType.Pinned);
-            BitmapPointer = Marshal.UnsafeAddrOfPinnedArrayElement(data, 0);
+            Bitmap b;
             // libgdiplus misreads a 24bpp bitmap over caller memory, and GDI+ takes caller memory
             // only with rows of a multiple of four bytes, so such bitmaps get their own memory and
-            // a copy of the pixels as they are now.
+            // a copy of the pixels as they are now; the array is pinned only for the copy, as
+            // ToData does.
             if (ColorType == CoreLib.Graphics.ColorType.Rgb || Width * PixelWidth % 4 != 0)
             {
-                Bitmap rgb = new Bitmap(Width, Height, PixelFormat);
-                var bits = rgb.LockBits(new Rectangle(0, 0, Width, Height), ImageLockMode.WriteOnly, PixelFormat);
+                b = new Bitmap(Width, Height, PixelFormat);
+                var bits = b.LockBits(new Rectangle(0, 0, Width, Height), ImageLockMode.WriteOnly, PixelFormat);
+                GCHandle dataHandle = GCHandle.Alloc(data, GCHandleType.Pinned);
+                IntPtr pinnedData = Marshal.UnsafeAddrOfPinnedArrayElement(data, 0);
                 for (int y = 0; y < Height; y++)
-                    CoreLib.Interop.Win32.Kernel.CopyMemory(bits.Scan0 + y * bits.Stride, BitmapPointer + y * Width * PixelWidth, Width * PixelWidth);
-                rgb.UnlockBits(bits);
-                if (ColorType == CoreLib.Graphics.ColorType.Grayscale) rgb.Palette = grayPalette;
-                return rgb;
+                    CoreLib.Interop.Win32.Kernel.CopyMemory(bits.Scan0 + y * bits.Stride, pinnedData + y * Width * PixelWidth, Width * PixelWidth);
+                b.UnlockBits(bits);
+                dataHandle.Free();
             }
-            Bitmap b = new Bitmap(Width, Height, Width * PixelWidth, PixelFormat, BitmapPointer);
+            else
+            {
+                // Pinning keeps the array from moving while the bitmap or a view uses its address;
+                // Dispose frees it.
+                if (!BitmapHandle.IsAllocated)
+                    BitmapHandle = GCHandle.Alloc(data, GCHandleType.Pinned);
+                BitmapPointer = Marshal.UnsafeAddrOfPinnedArrayElement(data, 0);
+                b = new Bitmap(Width, Height, Width * PixelWidth, PixelFormat, BitmapPointer);
+            }
             if (ColorType == CoreLib.Graphics.ColorType.Grayscale) b.Palette = grayPalette;
             return b;
         }
