@@ -18,11 +18,6 @@ namespace MapTools.Tests
 			this.game = game;
 		}
 
-		private static Color ColorOf(RgbData color)
-		{
-			return Color.FromArgb(color.R, color.G, color.B);
-		}
-
 		[Fact]
 		public void DrawPaintsEachProvinceInItsIdColor()
 		{
@@ -32,9 +27,9 @@ namespace MapTools.Tests
 			{
 				map.Draw(g, new Rectangle(0, 0, 256, 160), Lightmap.ColorByProvinceId);
 
-				Assert.Equal(ColorOf(Global.IdToColor[1]).ToArgb(), bitmap.GetPixel(10, 10).ToArgb());
-				Assert.Equal(ColorOf(Global.IdToColor[2]).ToArgb(), bitmap.GetPixel(200, 10).ToArgb());
-				Assert.Equal(ColorOf(Global.IdToColor[6]).ToArgb(), bitmap.GetPixel(200, 150).ToArgb());
+				Assert.Equal(Global.IdToColor[1].ToColor().ToArgb(), bitmap.GetPixel(10, 10).ToArgb());
+				Assert.Equal(Global.IdToColor[2].ToColor().ToArgb(), bitmap.GetPixel(200, 10).ToArgb());
+				Assert.Equal(Global.IdToColor[6].ToColor().ToArgb(), bitmap.GetPixel(200, 150).ToArgb());
 			}
 		}
 
@@ -50,8 +45,8 @@ namespace MapTools.Tests
 				map.DrawTrueColoredGrayscaleLayer(g, new Rectangle(0, 0, 64, 64));
 
 				// The top left pixel of each 8 by 8 band is its own shade; the rest blend to the next.
-				Assert.Equal(ColorOf(scale[2]).ToArgb(), bitmap.GetPixel(8, 8).ToArgb());
-				Assert.Equal(ColorOf(scale[3]).ToArgb(), bitmap.GetPixel(16, 8).ToArgb());
+				Assert.Equal(scale[2].ToColor().ToArgb(), bitmap.GetPixel(8, 8).ToArgb());
+				Assert.Equal(scale[3].ToColor().ToArgb(), bitmap.GetPixel(16, 8).ToArgb());
 				Assert.NotEqual(scale[2], scale[3]);
 			}
 		}
